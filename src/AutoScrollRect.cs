@@ -1,0 +1,43 @@
+using UnityEngine;
+using UnityEngine.UI;
+using UnityEngine.EventSystems;
+
+/// <summary>
+/// Scrolls back and forth on its own until the user starts dragging.
+/// </summary>
+[RequireComponent(typeof(ScrollRect))]
+public class AutoScrollRect : MonoBehaviour, IBeginDragHandler {
+
+    public bool horizontal, vertical;
+
+
+    ScrollRect scrollRect;
+    public float speed = 10.0f;
+    bool increase = true;
+    float relativeSpeed = 1.0f;
+    // Use this for initialization
+    void Start () {
+        scrollRect = this.GetComponent<ScrollRect>();
+    }
+
+    void FixedUpdate () {
+        // Reversing at either end keeps the scroll moving between 0 and 1; both checks can fire in
+        // one step only if the content fits exactly.
+        if (scrollRect.normalizedPosition.x >= 1.0f) {
+            speed*=-1;
+        }
+        if (scrollRect.normalizedPosition.x <= 0.0f) {
+            speed*=-1;
+        }
+
+        // Speed is in pixels per second, turned into a normalized step by dividing by the content
+        // width. Example: 10 px/s over 1000 px at 0.02 s gives 0.0002.
+        relativeSpeed = speed * Time.deltaTime / scrollRect.content.GetComponent<RectTransform>().sizeDelta.x;
+        scrollRect.normalizedPosition += new Vector2( horizontal ? relativeSpeed : 0, vertical ? relativeSpeed : 0 );
+    }
+
+    public void OnBeginDrag( PointerEventData data ) {
+        // Any drag turns auto scrolling off for good; nothing here turns it back on.
+        this.enabled = false;
+    }
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+/// <summary>
+/// An empty component with no fields or behaviour of its own.
+/// </summary>
+public class TopOfViewer : MonoBehaviour
+{
+    public TopOfViewer()
+    {
+    }
+}
