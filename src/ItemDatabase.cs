@@ -33,8 +33,8 @@ public class ItemDetails {
         return new ItemDetails() {
             allowedOnCeiling = allowedOnCeiling,
             allowedOnFloor = allowedOnFloor,
-            allowedOnModel = allowedOnFloor,
-            allowedOnWall = allowedOnFloor,
+            allowedOnModel = allowedOnModel,
+            allowedOnWall = allowedOnWall,
             assetBundleName = assetBundleName,
             showDetails = showDetails,
             id = id,

@@ -145,7 +145,7 @@ public class Wall : MonoBehaviour {
             return;
         }
 
-        if (InputController.instance.usageMode == InputController.UsageMode.constructor)
+        if (InputController.instance.usageMode == UsageMode.advancedPlanningApp)
         {
             UIManager.instance.ShowHintText("WALL: Ctrl + Left Click to insert a corner. Up/Down arrow keys to change wall height.");
         }

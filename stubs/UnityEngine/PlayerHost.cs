@@ -1,0 +1,60 @@
+// Stand-in for the native player host: lets a console program register scenes, run frames and read the log.
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public static class PlayerHost
+    {
+        public static readonly List<string> Log = new List<string>();
+        public static Action<string> LogHandler;
+        public static Action<string, object[]> ExternalCallHandler;
+        public static readonly List<string> OpenedURLs = new List<string>();
+        public static string PersistentDataPath = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "player-persistent-data");
+        public static RuntimePlatform Platform = RuntimePlatform.WindowsPlayer;
+        public static string AbsoluteURL = "";
+        // Unscaled length of one frame in seconds (Time.deltaTime is this times Time.timeScale).
+        public static float DeltaTime = 1f / 60f;
+        // Set by Application.Quit.
+        public static bool QuitRequested;
+
+        public static void RegisterScene(int buildIndex, Action build) { Engine.scenes[buildIndex] = build; }
+        // Deferred to the end of the next frame, as SceneManager.LoadScene.
+        public static void LoadScene(int buildIndex) { SceneManagement.SceneManager.LoadScene(buildIndex); }
+        public static int ActiveScene { get { return Engine.activeScene; } }
+
+        public static void Frame() { Engine.Frame(); }
+        public static void Run(float seconds)
+        {
+            float end = Time.s_unscaledTime + seconds - 1e-5f;
+            while (Time.s_unscaledTime < end) Engine.Frame();
+        }
+        // Runs frames until the condition holds (checked before each frame); false if maxSeconds passed first.
+        public static bool RunUntil(Func<bool> condition, float maxSeconds)
+        {
+            float end = Time.s_unscaledTime + maxSeconds;
+            while (!condition())
+            {
+                if (Time.s_unscaledTime >= end) return false;
+                Engine.Frame();
+            }
+            return true;
+        }
+
+        // A prefab-like asset: a root that is not in the scene (no messages, not found by Find), ready to Instantiate.
+        public static GameObject NewAsset(string name)
+        {
+            GameObject g = new GameObject(name);
+            g.m_isAsset = true;
+            return g;
+        }
+        public static void Reset()
+        {
+            Engine.Reset();
+            Log.Clear();
+            OpenedURLs.Clear();
+            QuitRequested = false;
+            EngineResetHooks.Run();
+        }
+    }
+}
