@@ -71,18 +71,16 @@ public static class Commands
     }
 
     /// <summary>
-    /// A UI click: an interactable Button's onClick, or a Toggle flipped.
+    /// A UI click on that object, as the event system hands it (a Button's onClick, a Toggle
+    /// flipped), when it is active and interactable.
     /// </summary>
     public static void Click(GameObject go)
     {
-        Button b = go.GetComponent<Button>();
-        Toggle t = go.GetComponent<Toggle>();
-        if (b != null && b.interactable)
-            b.onClick.Invoke();
-        else if (t != null && t.interactable)
-            t.isOn = !t.isOn;
-        else if (b == null && t == null)
+        IPointerClickHandler[] handlers = go.GetComponents<IPointerClickHandler>();
+        if (handlers.Length == 0)
             throw new ArgumentException(go.name + " has no Button or Toggle");
+        foreach (IPointerClickHandler h in handlers)
+            h.OnPointerClick(new PointerEventData(EventSystem.current));
     }
 
     /// <summary>

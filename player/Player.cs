@@ -1,8 +1,7 @@
 // Does Unity's part for the three builds: build settings (scene 0 the intro, scene 1 the main scene), platform, page address.
 using System;
 using System.Collections.Generic;
-using System.Reflection;
-using System.Runtime.CompilerServices;
+using System.IO;
 using UnityEngine;
 
 public static class Player
@@ -34,7 +33,7 @@ public static class Player
 
     /// <summary>
     /// Starts a fresh player of that build: everything left by a previous start is gone, scene 0
-    /// loads and the intro brings in scene 1, whose objects are built (Awake run) on return.
+    /// loads, the intro brings in scene 1, and its first frame has run on return.
     /// The scripts read the command line from Environment.GetCommandLineArgs.
     /// </summary>
     public static void Start(string build)
@@ -51,11 +50,16 @@ public static class Player
         PlayerHost.Reset();
         ResetStatics();
         PlayerHost.Platform = platform;
-        PlayerHost.AbsoluteURL = Mode == ApplicationMode.webViewer ? Server.TrimEnd('/') + PagePath : string.Empty;
+        // Relative addresses resolve against the page, or a desktop player's working folder.
+        PlayerHost.AbsoluteURL = Mode == ApplicationMode.webViewer ? Server.TrimEnd('/') + PagePath
+            : new Uri(Directory.GetCurrentDirectory().TrimEnd('/') + "/").AbsoluteUri;
         ExternalCalls.Clear();
         PlayerHost.LogHandler = Print;
+        // Only the WebGL build has a page to call; elsewhere ExternalCall does nothing.
         PlayerHost.ExternalCallHandler = (function, arguments) =>
         {
+            if (Mode != ApplicationMode.webViewer)
+                return;
             string call = "ExternalCall " + function;
             foreach (object a in arguments)
                 call += " " + a;
@@ -67,6 +71,8 @@ public static class Player
         PlayerHost.LoadScene(0);
         for (int i = 0; i < 5 && UnityEngine.Object.FindObjectOfType<SystemManager>() == null; i++)
             PlayerHost.Frame();
+        // The main scene's first frame (its Start calls) has run before the page can call.
+        PlayerHost.Frame();
     }
 
     public static void Print(string line)
@@ -76,20 +82,17 @@ public static class Player
     }
 
     /// <summary>
-    /// A new process starts the scripts' static fields afresh; a second start in one process
-    /// (tests) does the same by clearing them and running their initialisers again.
+    /// A new process starts the scripts' static state afresh; a second start in one process
+    /// (tests) puts back what the scripts do not set again themselves.
     /// </summary>
     static void ResetStatics()
     {
-        foreach (Type t in typeof(SystemManager).Assembly.GetTypes())
-        {
-            if (t.ContainsGenericParameters || t.IsDefined(typeof(CompilerGeneratedAttribute), false))
-                continue;
-            foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                if (!f.IsLiteral && !f.IsInitOnly)
-                    f.SetValue(null, f.FieldType.IsValueType ? Activator.CreateInstance(f.FieldType) : null);
-            if (t.TypeInitializer != null)
-                t.TypeInitializer.Invoke(null, null);
-        }
+        EventsController.Instance = null;
+        PathNode.allNodes.Clear();
+        World.Selectable.selected = null;
+        Stairs.textureScale = 1f;
+        LoadSaveManager.planLoaded = false;
+        LoadSaveManager.loadedPlanName = LoadSaveManager.loadedREID2File = "/_data/Data/Plans/LIST_0/PLSE_0/PLSE_0.reid2";
+        LoadSaveManager.loadedPLNFile = LoadSaveManager.alternatePLN = LoadSaveManager.alternateREID = string.Empty;
     }
 }

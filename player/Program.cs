@@ -14,7 +14,7 @@ public static class Program
         // A desktop player reads its data beside it: PLAYER_DIR sets the working folder.
         string dir = Environment.GetEnvironmentVariable("PLAYER_DIR");
         if (!string.IsNullOrEmpty(dir))
-            Directory.SetCurrentDirectory(dir);
+            Directory.SetCurrentDirectory(Directory.CreateDirectory(dir).FullName);
         Player.Output = Console.WriteLine;
         Player.Start(args[0]);
         string line;

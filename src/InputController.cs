@@ -24,11 +24,7 @@ public class InputController : MonoBehaviour
 
     //sounds
     public AudioSource audioSource;
-    public AudioClip clickSound;
-    public AudioClip chimeSound;
-    public AudioClip digiSound;
-    public AudioClip dripSound;
-    public AudioClip beepOff;
+    public AudioClip clickSound, chimeSound, digiSound, dripSound, beepOff;
 
     public LayerMask justFloor;
     public Material floorMaterial;
@@ -37,10 +33,7 @@ public class InputController : MonoBehaviour
     public float ceilingHideAngle = 30f;
 
     //prefabs
-    public GameObject connectorPrefab;
-    public GameObject photoPrefab;
-    public GameObject areaPathNodePrefab;
-    public GameObject pathNodePrefab;
+    public GameObject connectorPrefab, photoPrefab, areaPathNodePrefab, pathNodePrefab;
 
     /// <summary>
     /// Opening templates indexed by (int)OpeningSubTypes; each opening instantiates its sourcePrefab.
@@ -55,8 +48,7 @@ public class InputController : MonoBehaviour
     public List<GameObject> allCameras = new List<GameObject>();
 
     public bool BWMode = false;
-    public bool drawCeilings = true;
-    public bool drawFloors = true;
+    public bool drawCeilings = true, drawFloors = true;
 
     //current selections
     public GameObject selectedModel;
@@ -120,21 +112,16 @@ public class InputController : MonoBehaviour
         for (int i = 0; i < 20; i++)
             floors.Add(new FloorDef(i, Vector3.zero));
         currentFloor = defaultFloor = 10;
+    }
 
-        // Every subtype needs a template, or loading an opening of that subtype fails.
-        int n = (int)OpeningSubTypes.Picture + 1;
-        if (doorTypes == null || doorTypes.Length < n)
-        {
-            WallOpening[] all = new WallOpening[n];
-            if (doorTypes != null)
-                Array.Copy(doorTypes, all, doorTypes.Length);
-            doorTypes = all;
-        }
-        for (int i = 0; i < doorTypes.Length; i++)
-            if (doorTypes[i] == null)
-                doorTypes[i] = new WallOpening();
-        if (cursorOpening == null)
-            cursorOpening = new WallOpening();
+    void Start()
+    {
+        // Every subtype needs a template (openings load their sourcePrefab from it); missing ones
+        // are blank, so those openings are drawn as cubes.
+        WallOpening[] all = new WallOpening[Mathf.Max((int)OpeningSubTypes.Picture + 1, doorTypes == null ? 0 : doorTypes.Length)];
+        for (int i = 0; i < all.Length; i++)
+            all[i] = (doorTypes != null && i < doorTypes.Length && doorTypes[i] != null) ? doorTypes[i] : new WallOpening();
+        doorTypes = all;
     }
 
     void Play(AudioClip clip)
@@ -149,9 +136,21 @@ public class InputController : MonoBehaviour
             LoadSaveManager.instance.StoreUndo(desc);
     }
 
+    static bool IsDrawing(UsageMode m)
+    {
+        return m == UsageMode.selectWallStart || m == UsageMode.drawWall || m == UsageMode.selectStairsStart || m == UsageMode.drawStairs;
+    }
+
+    /// <summary>
+    /// Sets the mode and raises OnSwitchUsageMode. Entering or leaving room or stair drawing
+    /// redraws the areas, which are drawn without colliders meanwhile (see DrawArea).
+    /// </summary>
     public void SetUsageMode(UsageMode m)
     {
+        bool redraw = IsDrawing(m) != IsDrawing(usageMode);
         usageMode = m;
+        if (redraw)
+            DrawAreas();
         if (OnSwitchUsageMode != null)
             OnSwitchUsageMode(m);
     }
@@ -161,9 +160,7 @@ public class InputController : MonoBehaviour
         return snapValue;
     }
 
-    //********************************************
-    // Manipulating the selected model
-    //********************************************
+    // ---- Manipulating the selected model ----
 
     public void SetManipulationTypeTranslation()
     {
@@ -221,15 +218,12 @@ public class InputController : MonoBehaviour
 
     void DeselectModel()
     {
-        World.Selectable s = selectedModel.GetComponent<World.Selectable>();
-        if (s != null && World.Selectable.selected != null)
+        if (World.Selectable.selected != null)
             World.Selectable.selected.Deselect();
         selectedModel = null;
     }
 
-    //********************************************
-    // Per frame: the modes that end with a click
-    //********************************************
+    // ---- Per frame: the modes that end with a click ----
 
     void Update()
     {
@@ -329,10 +323,7 @@ public class InputController : MonoBehaviour
     {
         ItemDetails d = selectedItemDetails;
         if (d == null || d.type != type || (d.material != null && d.material != selectedWallMaterial))
-        {
-            d = new ItemDetails();
-            d.type = type;
-        }
+            d = new ItemDetails { type = type };
         d.material = selectedWallMaterial;
         return d;
     }
@@ -402,6 +393,11 @@ public class InputController : MonoBehaviour
         dir.y = 0;
         dir.Normalize();
         a.y = baseY;
+        // the sill height comes with the type's template (lifting an opening carries only its
+        // size and type)
+        WallOpening template = Template(cursorOpening.subType);
+        if (template != null)
+            cursorOpening.offsetY = template.offsetY;
         float along = Vector3.Dot(hit.point - a, dir) - cursorOpening.width / 2f;
         along = Mathf.Round(along * 100f) / 100f;
         cursorOpening.offsetX = along;
@@ -426,22 +422,16 @@ public class InputController : MonoBehaviour
 
         if (!click)
             return;
-        WallOpening o = new WallOpening();
-        o.offsetX = along;
-        o.offsetY = cursorOpening.offsetY;
-        o.width = cursorOpening.width;
-        o.height = cursorOpening.height;
-        o.type = cursorOpening.type;
-        o.subType = cursorOpening.subType;
-        o.horizontalFlip = cursorOpening.horizontalFlip;
-        o.depthFlip = cursorOpening.depthFlip;
-        WallOpening template = Template(o.subType);
+        WallOpening o = new WallOpening {
+            offsetX = along, offsetY = cursorOpening.offsetY, width = cursorOpening.width, height = cursorOpening.height,
+            type = cursorOpening.type, subType = cursorOpening.subType, horizontalFlip = cursorOpening.horizontalFlip,
+            depthFlip = cursorOpening.depthFlip, myWall = wd
+        };
         if (template != null)
         {
             o.sourcePrefab = template.sourcePrefab;
             o.name = template.name;
         }
-        o.myWall = wd;
         if (wd.CheckForOverlaps(o))
         {
             Play(beepOff);
@@ -460,9 +450,7 @@ public class InputController : MonoBehaviour
         return (doorTypes != null && i >= 0 && i < doorTypes.Length) ? doorTypes[i] : null;
     }
 
-    //********************************************
-    // Drawing rooms and stairs
-    //********************************************
+    // ---- Drawing rooms and stairs ----
 
     public void EnterWallMode(GameObject c)
     {
@@ -509,8 +497,7 @@ public class InputController : MonoBehaviour
         }
         floors[currentFloor].AddArea(area);
         selectedArea = area;
-        wallPlaceArray = new List<GameObject>();
-        wallPlaceArray.Add(c);
+        wallPlaceArray = new List<GameObject> { c };
         SetUsageMode(stairs ? UsageMode.drawStairs : UsageMode.drawWall);
         Play(clickSound);
     }
@@ -524,16 +511,12 @@ public class InputController : MonoBehaviour
             return;
         GameObject last = wallPlaceArray[wallPlaceArray.Count - 1];
         bool stairs = selectedArea.isStairs;
-        WallDef wall = new WallDef();
-        wall.connectorA = last;
-        wall.connectorB = c;
-        wall.myWallHeight = defaultWallHeight;
-        wall.myWallThickness = defaultWallThickness;
-        wall.wallScale = 1f;
-        wall.materialA = wall.materialB = defaultWallMaterial;
         // stairs are bounded by borders, not walls
-        wall.isBorder = stairs;
-        wall.wType = stairs ? WallType.border : WallType.wall;
+        WallDef wall = new WallDef {
+            connectorA = last, connectorB = c, myWallHeight = defaultWallHeight, myWallThickness = defaultWallThickness,
+            wallScale = 1f, materialA = defaultWallMaterial, materialB = defaultWallMaterial,
+            isBorder = stairs, wType = stairs ? WallType.border : WallType.wall
+        };
         selectedArea.walls.Add(wall);
         Play(clickSound);
 
@@ -563,9 +546,7 @@ public class InputController : MonoBehaviour
         selectedArea.CenterLabel();
     }
 
-    //********************************************
-    // Corners, labels and path nodes
-    //********************************************
+    // ---- Corners, labels and path nodes ----
 
     static bool Live(GameObject c)
     {
@@ -645,9 +626,7 @@ public class InputController : MonoBehaviour
         return node;
     }
 
-    //********************************************
-    // Floors and the camera
-    //********************************************
+    // ---- Floors and the camera ----
 
     float FloorY(int floor)
     {
@@ -741,9 +720,7 @@ public class InputController : MonoBehaviour
         DrawAreas();
     }
 
-    //********************************************
-    // Geometry
-    //********************************************
+    // ---- Geometry ----
 
     static bool AreaIsLive(AreaDef a)
     {
@@ -790,6 +767,9 @@ public class InputController : MonoBehaviour
         a.areaHolderGO = holder;
         float baseY = fd.offset.y;
 
+        // While a room or stairs is drawn, walls and floors take no clicks and ceilings are left
+        // out, so the grid and corners under them can be picked.
+        bool drawing = IsDrawing(usageMode);
         List<Vector2> outline = new List<Vector2>();
         for (int i = 0; i < a.walls.Count; i++)
         {
@@ -800,18 +780,18 @@ public class InputController : MonoBehaviour
             Vector3 p = w.connectorA.transform.position;
             outline.Add(new Vector2(p.x, p.z));
             if (w.doDraw && !w.isBorder)
-                DrawWall(w, a, i, holder.transform, baseY);
+                DrawWall(w, a, i, holder.transform, baseY, !drawing);
         }
 
         if (outline.Count >= 3 && a.hasFloor && drawFloors)
         {
             Material mat = BWMode ? BWMaterial() : (a.myFloorMaterial != null ? a.myFloorMaterial : floorMaterial);
-            GameObject floor = MeshObject("Floor", holder.transform, PolygonMesh(outline, false), mat, LayerMask.NameToLayer("Floor"));
+            GameObject floor = MeshObject("Floor", holder.transform, PolygonMesh(outline, false), mat, LayerMask.NameToLayer("Floor"), !drawing);
             floor.transform.position = new Vector3(0, baseY + a.floorY, 0);
             floor.AddComponent<FloorClass>().myArea = a;
         }
 
-        if (outline.Count >= 3 && a.hasCeiling && drawCeilings)
+        if (outline.Count >= 3 && a.hasCeiling && drawCeilings && !drawing)
         {
             GameObject ceiling = new GameObject("Ceiling");
             ceiling.transform.parent = holder.transform;
@@ -820,9 +800,9 @@ public class InputController : MonoBehaviour
             fc.myArea = a;
             fc.isCeiling = true;
             Material mat = BWMode ? BWMaterial() : defaultWallMaterial;
-            GameObject under = MeshObject("CeilingBottom", ceiling.transform, PolygonMesh(outline, true), mat, 0);
+            GameObject under = MeshObject("CeilingBottom", ceiling.transform, PolygonMesh(outline, true), mat, 0, true);
             under.transform.position = new Vector3(0, baseY + a.ceilingY - a.ceilingThickness, 0);
-            GameObject top = MeshObject("CeilingTop", ceiling.transform, PolygonMesh(outline, false), mat, 0);
+            GameObject top = MeshObject("CeilingTop", ceiling.transform, PolygonMesh(outline, false), mat, 0, true);
             top.transform.position = new Vector3(0, baseY + a.ceilingY, 0);
         }
 
@@ -880,7 +860,7 @@ public class InputController : MonoBehaviour
     /// and two faces (child 0 side A on local -z, child 1 side B) cut around the openings; then
     /// the openings themselves.
     /// </summary>
-    void DrawWall(WallDef w, AreaDef a, int index, Transform parent, float baseY)
+    void DrawWall(WallDef w, AreaDef a, int index, Transform parent, float baseY, bool colliders)
     {
         Vector3 pa = w.connectorA.transform.position;
         Vector3 pb = w.connectorB.transform.position;
@@ -907,6 +887,11 @@ public class InputController : MonoBehaviour
         wallGO.transform.localRotation = Quaternion.identity;
         wallGO.transform.localScale = Vector3.one;
 
+        Wall wall = wallGO.AddComponent<Wall>();
+        wall.wallID = index; wall.wallDef = w; wall.myArea = a; wall.pieceLength = len;
+        w.wallGO = wallGO;
+        w.wasDrawn = true;
+
         List<Rect> pieces = WallPieces(w, len, h);
         for (int side = 0; side < 2; side++)
         {
@@ -915,20 +900,15 @@ public class InputController : MonoBehaviour
             // one box collider per piece, so the openings stay open
             foreach (Rect p in pieces)
             {
+                if (!colliders)
+                    break;
                 BoxCollider bc = face.AddComponent<BoxCollider>();
                 bc.center = new Vector3(p.center.x - len / 2f, p.center.y / h - 0.5f, (z0 + z1) / 2f);
                 bc.size = new Vector3(p.width, p.height / h, z1 - z0);
             }
-            face.AddComponent<ChildWall>();
+            // set now too: mouse messages may come before ChildWall.Start
+            face.AddComponent<ChildWall>().myWallClass = wall;
         }
-
-        Wall wall = wallGO.AddComponent<Wall>();
-        wall.wallID = index;
-        wall.wallDef = w;
-        wall.myArea = a;
-        wall.pieceLength = len;
-        w.wallGO = wallGO;
-        w.wasDrawn = true;
 
         foreach (WallOpening o in w.openings)
         {
@@ -1118,7 +1098,7 @@ public class InputController : MonoBehaviour
     /// A child with the mesh, a renderer and (unless told otherwise) a mesh collider, at the
     /// parent's origin.
     /// </summary>
-    static GameObject MeshObject(string name, Transform parent, Mesh m, Material mat, int layer, bool meshCollider = true)
+    static GameObject MeshObject(string name, Transform parent, Mesh m, Material mat, int layer, bool meshCollider)
     {
         GameObject go = new GameObject(name);
         go.layer = layer;

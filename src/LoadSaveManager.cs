@@ -182,7 +182,7 @@ public class LoadSaveManager : MonoBehaviour
         for (int f = 0; f < loadedJSON["plan"]["floors"].Count; f++)
         {
             //clear floors
-            foreach (Transform child in InputController.instance.floors[f].floorHolderGO.transform)
+            foreach (Transform child in InputController.instance.floors[f + startFloor].floorHolderGO.transform)
                 Destroy(child.gameObject);
 
             InputController.instance.floors[f + startFloor].FromJSON(loadedJSON["plan"]["floors"][f]);

@@ -57,7 +57,7 @@ namespace UnityEngine
         public float time, rate;
     }
 
-    public static class Engine
+    internal static class Engine
     {
         internal static readonly List<MonoBehaviour> behaviours = new List<MonoBehaviour>();
         internal static readonly List<MonoBehaviour> pendingStarts = new List<MonoBehaviour>();
@@ -66,7 +66,7 @@ namespace UnityEngine
         internal static readonly List<KeyValuePair<Object, float>> pendingDestroys = new List<KeyValuePair<Object, float>>();
         internal static readonly Dictionary<int, Action> scenes = new Dictionary<int, Action>();
         internal static int pendingScene = -1, activeScene = -1;
-        internal static bool inReset;
+        internal static bool inReset, dirty;
         static readonly Dictionary<(Type, string, int), MethodInfo> s_methods = new Dictionary<(Type, string, int), MethodInfo>();
         static readonly Assembly s_engine = typeof(Engine).Assembly;
 
@@ -175,6 +175,7 @@ namespace UnityEngine
         internal static void DestroyNow(Object obj)
         {
             if (!Object.Alive(obj)) return;
+            dirty = true;
             if (obj is GameObject g)
             {
                 List<GameObject> list = new List<GameObject>();
@@ -231,6 +232,7 @@ namespace UnityEngine
             old.m_children.Clear();
             old.m_parent = null;
             old.m_destroyed = true;
+            dirty = true;
             return t;
         }
 
@@ -365,9 +367,10 @@ namespace UnityEngine
             foreach (MonoBehaviour mb in behaviours.ToArray())
             {
                 if (!Object.Alive(mb) || !mb.m_live || (!mb.m_started && requireStarted)) continue;
-                MethodInfo[] ms;
-                if (!s_loopMethods.TryGetValue(mb.GetType(), out ms))
+                MethodInfo[] ms = mb.m_loop;
+                if (ms == null && !s_loopMethods.TryGetValue(mb.GetType(), out ms))
                     s_loopMethods[mb.GetType()] = ms = Array.ConvertAll(s_loopMessages, n => FindMethod(mb.GetType(), n, 0));
+                mb.m_loop = ms;
                 if (ms[message] == null) continue;
                 try { ms[message].Invoke(mb, null); }
                 catch (Exception e) { LogException(e); }
@@ -385,10 +388,7 @@ namespace UnityEngine
             Time.s_time += Time.s_delta;
             Time.s_unscaledTime += Time.s_unscaledDelta;
             Time.s_frameCount++;
-            var __sw = System.Diagnostics.Stopwatch.StartNew(); long __a, __b, __c, __d;
             Guard(Input.BeginFrame);
-            Guard(Input.DispatchMouseEvents);
-            __a = __sw.ElapsedTicks;
             foreach (MonoBehaviour mb in pendingStarts.ToArray())
             {
                 pendingStarts.Remove(mb);
@@ -405,9 +405,8 @@ namespace UnityEngine
                 try { Phase(0, true); }
                 finally { Time.s_inFixed = false; }
             }
-            __b = __sw.ElapsedTicks;
+            Guard(Input.DispatchMouseEvents);
             Phase(1, true);
-            __c = __sw.ElapsedTicks;
             RunCoroutines(false);
             RunInvokes();
             Phase(2, true);
@@ -425,11 +424,8 @@ namespace UnityEngine
                 pendingScene = -1;
                 LoadSceneNow(index);
             }
-            __d = __sw.ElapsedTicks;
             Compact();
-            Prof[0]+=__a; Prof[1]+=__b-__a; Prof[2]+=__c-__b; Prof[3]+=__d-__c; Prof[4]+=__sw.ElapsedTicks-__d;
         }
-        public static long[] Prof = new long[5];
         static void LoadSceneNow(int index)
         {
             foreach (GameObject g in GameObject.s_gameObjects.ToArray())
@@ -445,6 +441,8 @@ namespace UnityEngine
         }
         internal static void Compact()
         {
+            if (!dirty) return;
+            dirty = false;
             Object.s_all.RemoveAll(o => o.m_destroyed);
             GameObject.s_gameObjects.RemoveAll(o => o.m_destroyed);
             behaviours.RemoveAll(o => o.m_destroyed);

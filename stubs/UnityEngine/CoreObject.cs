@@ -301,14 +301,14 @@ namespace UnityEngine
         public Component GetComponentInChildren(Type type, bool includeInactive)
         {
             List<Component> r = new List<Component>();
-            CollectChildren(m_transform, includeInactive, c => type.IsInstanceOfType(c), r, true);
+            CollectChildren(m_transform, includeInactive, c => type.IsInstanceOfType(c), r, true, true);
             return r.Count > 0 ? r[0] : null;
         }
         public T[] GetComponentsInChildren<T>() { return GetComponentsInChildren<T>(false); }
         public T[] GetComponentsInChildren<T>(bool includeInactive)
         {
             List<Component> r = new List<Component>();
-            CollectChildren(m_transform, includeInactive, c => c is T, r, false);
+            CollectChildren(m_transform, includeInactive, c => c is T, r, false, true);
             T[] a = new T[r.Count];
             for (int i = 0; i < a.Length; i++) a[i] = (T)(object)r[i];
             return a;
@@ -316,13 +316,14 @@ namespace UnityEngine
         public Component[] GetComponentsInChildren(Type type, bool includeInactive = false)
         {
             List<Component> r = new List<Component>();
-            CollectChildren(m_transform, includeInactive, c => type.IsInstanceOfType(c), r, false);
+            CollectChildren(m_transform, includeInactive, c => type.IsInstanceOfType(c), r, false, true);
             return r.ToArray();
         }
-        static bool CollectChildren(Transform t, bool inactive, Predicate<Component> match, List<Component> r, bool first)
+        // The object itself is always searched; its children only while active, unless inactive ones are asked for.
+        static bool CollectChildren(Transform t, bool inactive, Predicate<Component> match, List<Component> r, bool first, bool self = false)
         {
             GameObject g = t.m_gameObject;
-            if (!inactive && !g.ActiveChain()) return false;
+            if (!inactive && !self && !g.ActiveChain()) return false;
             foreach (Component c in g.m_components)
                 if (Alive(c) && match(c)) { r.Add(c); if (first) return true; }
             foreach (Transform ch in t.m_children.ToArray())
@@ -430,6 +431,7 @@ namespace UnityEngine
     public class MonoBehaviour : Behaviour
     {
         internal bool m_awoken, m_started, m_live;
+        internal MethodInfo[] m_loop;
         public bool useGUILayout = true;
 
         public static void print(object message) { Debug.Log(message); }

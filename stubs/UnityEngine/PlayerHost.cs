@@ -26,19 +26,15 @@ namespace UnityEngine
         public static void Frame() { Engine.Frame(); }
         public static void Run(float seconds)
         {
-            float end = Time.s_unscaledTime + seconds - 1e-5f;
-            while (Time.s_unscaledTime < end) Engine.Frame();
+            int frames = DeltaTime > 0f ? Mathf.CeilToInt(seconds / DeltaTime - 1e-4f) : 1;
+            for (int i = 0; i < frames; i++) Engine.Frame();
         }
         // Runs frames until the condition holds (checked before each frame); false if maxSeconds passed first.
         public static bool RunUntil(Func<bool> condition, float maxSeconds)
         {
-            float end = Time.s_unscaledTime + maxSeconds;
-            while (!condition())
-            {
-                if (Time.s_unscaledTime >= end) return false;
-                Engine.Frame();
-            }
-            return true;
+            int frames = DeltaTime > 0f ? Mathf.CeilToInt(maxSeconds / DeltaTime - 1e-4f) : 1;
+            for (int i = 0; i < frames && !condition(); i++) Engine.Frame();
+            return condition();
         }
 
         // A prefab-like asset: a root that is not in the scene (no messages, not found by Find), ready to Instantiate.

@@ -1,0 +1,80 @@
+// Shared start for the tests: the listing server stand-in in-process on a free loopback port,
+// http_proxy pointed at it, and the player's own builds and commands.
+using System;
+using System.IO;
+using ListingStub;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+public static class Harness
+{
+    public static ListingServer Server;
+    public static string Data = Path.Combine(AppContext.BaseDirectory, "data");
+
+    /// <summary>
+    /// Fresh player of that build, with the server up before the first download.
+    /// </summary>
+    public static void Start(string build)
+    {
+        if (Server == null)
+        {
+            Server = new ListingServer(Data);
+            int port = Server.Start(0);
+            Environment.SetEnvironmentVariable("http_proxy", "http://127.0.0.1:" + port);
+        }
+        Directory.SetCurrentDirectory(Data);
+        Player.Output = null;
+        Player.Start(build);
+    }
+
+    public static void Run(params string[] lines)
+    {
+        foreach (string line in lines)
+            Commands.Run(line);
+    }
+
+    public static void Wait(float seconds)
+    {
+        PlayerHost.Run(seconds);
+    }
+
+    public static void WaitFor(Func<bool> condition, float seconds = 10)
+    {
+        Assert.True(PlayerHost.RunUntil(condition, seconds), "condition not met in " + seconds + " s");
+    }
+
+    public static T Find<T>() where T : UnityEngine.Object
+    {
+        return UnityEngine.Object.FindObjectOfType<T>();
+    }
+
+    public static GameObject Go(string name)
+    {
+        return GameObject.Find(name);
+    }
+
+    /// <summary>
+    /// A left click at that screen point: move, press, release, a frame each.
+    /// </summary>
+    public static void ClickAt(Vector3 screen)
+    {
+        Run("mouse " + F(screen.x) + " " + F(screen.y), "press", "release");
+    }
+
+    public static void ClickOn(Vector3 world)
+    {
+        ClickAt(Camera.main.WorldToScreenPoint(world));
+    }
+
+    public static string F(float v)
+    {
+        return v.ToString(System.Globalization.CultureInfo.InvariantCulture);
+    }
+
+    public static string Listing(int list, int plan, string ext)
+    {
+        return "http://welvonia.com/_data/Data/Plans/LIST_" + list + "/PLSE_" + plan + "/PLSE_" + plan + "." + ext;
+    }
+}
