@@ -417,7 +417,7 @@ public class LoadSaveManager : MonoBehaviour
                             else
                             {
                                 //right out
-                                w_o.horizontalFlip = 1;
+                                w_o.horizontalFlip = -1;
                                 w_o.depthFlip = 1;
                             }
                         }

@@ -14,7 +14,8 @@ public static class Harness
     public static string Data = Path.Combine(AppContext.BaseDirectory, "data");
 
     /// <summary>
-    /// Fresh player of that build, with the server up before the first download.
+    /// Fresh player of that build, with the server up before the first download. The desktop
+    /// builds read ../../_data from their working folder, so it sits two below the data.
     /// </summary>
     public static void Start(string build)
     {
@@ -24,7 +25,7 @@ public static class Harness
             int port = Server.Start(0);
             Environment.SetEnvironmentVariable("http_proxy", "http://127.0.0.1:" + port);
         }
-        Directory.SetCurrentDirectory(Data);
+        Directory.SetCurrentDirectory(Directory.CreateDirectory(Path.Combine(Data, "viewer", "bin")).FullName);
         Player.Output = null;
         Player.Start(build);
     }

@@ -3,19 +3,50 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
 public class StandaloneTests
 {
+    static string ViewerDir
+    {
+        get { return Path.Combine(Harness.Data, "viewer", "standalone"); }
+    }
+
+    /// <summary>
+    /// The standalone viewer in this process, launched with that command line (ArgumentReceiver
+    /// reads it at its Start) from a folder two below the data, as its ../../_data paths expect.
+    /// </summary>
+    internal static void StartViewer(string arguments = "list=301&plan=845&version=1.0&")
+    {
+        if (Harness.Server == null)
+            Harness.Start("webViewer");
+        Directory.CreateDirectory(ViewerDir);
+        Directory.SetCurrentDirectory(ViewerDir);
+        FieldInfo args = typeof(Environment).GetField("s_commandLineArgs", BindingFlags.NonPublic | BindingFlags.Static);
+        object own = args.GetValue(null);
+        args.SetValue(null, new[] { Path.Combine(AppContext.BaseDirectory, "Player.dll"), "standaloneViewer", arguments });
+        try
+        {
+            Player.Output = null;
+            Player.Start("standaloneViewer");
+        }
+        finally
+        {
+            args.SetValue(null, own);
+        }
+    }
+
     /// <summary>
     /// The desktop player as its own process (ArgumentReceiver reads the real command line), two
     /// folders inside the data folder so its ../../_data bundles are found; returns what it printed.
     /// </summary>
     static string RunPlayer(string arguments, string commands)
     {
-        Harness.Start("standaloneViewer");
-        string dir = Path.Combine(Harness.Data, "viewer", "standalone");
+        if (Harness.Server == null)
+            Harness.Start("webViewer");
+        string dir = ViewerDir;
         Directory.CreateDirectory(dir);
         ProcessStartInfo psi = new ProcessStartInfo("dotnet");
         psi.ArgumentList.Add(Path.Combine(AppContext.BaseDirectory, "Player.dll"));
@@ -65,5 +96,207 @@ public class StandaloneTests
         Assert.DoesNotContain("Tutorial (", missing);
         Assert.DoesNotContain("VersionPanel (", missing);
         Assert.DoesNotContain("LoadReid2File", missing);
+    }
+
+    [Fact]
+    public void J10_AutoLoadPropertyTest_LoadsItsListingFromItsDomain()
+    {
+        Harness.Start("standaloneViewer");
+        // The scene holding it: the component on an object, its LoadSaveManager wired.
+        AutoLoadPropertyTest auto = new GameObject("AutoLoadPropertyTest").AddComponent<AutoLoadPropertyTest>();
+        auto.lsm = Harness.Find<LoadSaveManager>();
+        Harness.WaitFor(() => LoadSaveManager.planLoaded, 5);
+        Harness.Wait(1);
+        // Its reid2 answers 404, so the PLN is fetched from the same domain and converted.
+        Assert.Contains("No REID2 at: http://welvonia.ca/_data/Data/Plans/LIST_279/PLSE_722/PLSE_722.reid2", PlayerHost.Log);
+        Assert.Contains("Loaded PLN at: http://welvonia.ca/_data/Data/Plans/LIST_279/PLSE_722/PLSE_722.pln", PlayerHost.Log);
+        foreach (string room in new[] { "Area Living Room", "Area Kitchen", "Area Stairs" })
+            Assert.Equal("Floor10", Harness.Go(room).transform.parent.name);
+        FloorDef upper = InputController.instance.floors.Single(f => f.myID == 11);
+        Assert.Equal("Bedroom", upper.floorAreas.Single().name);
+    }
+
+    static string[] Row(string group)
+    {
+        Transform t = Harness.Go(group).transform;
+        return Enumerable.Range(0, t.childCount).Select(i => t.GetChild(i)).Where(c => c.gameObject.activeSelf).Select(c => c.name).ToArray();
+    }
+
+    [Fact]
+    public void J11_Carousel_RowsDragDropCancelHideScroll()
+    {
+        StartViewer();
+        CarouselContentManager cm = Harness.Find<CarouselContentManager>();
+        CarouselUIManager c = Harness.Find<CarouselUIManager>();
+        Harness.WaitFor(() => !c.loadingText.activeSelf);
+        // Joined: Seating holds Armchair and Sofa, the Armchair its two variations; icons loaded.
+        Assert.Equal(new[] { "Armchair", "Sofa" }, cm.categories[0].childContent.Select(p => p.name));
+        Assert.Equal(new[] { 1001, 1002 }, cm.products[0].childContent.Select(v => v.id));
+        Assert.Equal("http://welvonia.com/_data/Data/Products/PROD_101/PRVA_S_1001.unity3d", cm.variations[0].assetBundlePath);
+        Assert.NotNull(cm.suppliers[1].texture);
+        Assert.Equal(new[] { "Seating", "Tables" }, Row("Categories"));
+        Harness.Run("click SuppliersButton");
+        Assert.Equal(new[] { "North Furniture", "Oak and Co" }, Row("Suppliers"));
+        Assert.Null(Harness.Go("Categories"));
+        Harness.Run("click CategoriesButton", "click Seating", "wait 0.5");
+        Assert.Equal(new[] { "Armchair", "Sofa" }, Row("Products"));
+        Assert.Equal("Seating", Harness.Go("ProductsButton").GetComponent<UnityEngine.UI.Text>().text);
+        Harness.Run("click Armchair", "wait 0.5");
+        Assert.Equal(new[] { "Armchair Grey", "Armchair Blue" }, Row("Variations"));
+        Assert.Empty(Row("Products"));
+        Assert.Equal("Armchair", Harness.Go("VariationsButton").GetComponent<UnityEngine.UI.Text>().text);
+
+        // Arrows stop the auto scroll and fling the row.
+        Harness.Run("click RightArrow");
+        Assert.False(c.scrollRect.GetComponent<AutoScrollRect>().enabled);
+        Assert.Equal(new Vector2(500, 0), c.scrollRect.velocity);
+        Harness.Run("click LeftArrow");
+        Assert.Equal(new Vector2(-500, 0), c.scrollRect.velocity);
+
+        // A variation's bundle becomes a Furniture item that follows the pointer; a click drops it.
+        Harness.Run("mouse 600 300", "click Armchair Grey", "mouse 700 330");
+        Furniture f = UnityEngine.Object.FindObjectsOfType<Furniture>().Single(x => x.myDetails.id == "1001");
+        Assert.Equal("Armchair Grey", f.myDetails.name);
+        Assert.Equal(ManipulationType.translating, InputController.instance.manipulationType);
+        Assert.False(f.GetComponent<Collider>().enabled);
+        RaycastHit hit;
+        Assert.True(Physics.Raycast(Camera.main.ScreenPointToRay(new Vector3(700, 330, 0)), out hit));
+        Assert.True(Vector3.Distance(hit.point, f.transform.position) < 0.01f);
+        Harness.Run("press", "release", "mouse 500 200");
+        Assert.False(c.isDragging);
+        Assert.True(f.GetComponent<Collider>().enabled);
+        Assert.True(Vector3.Distance(hit.point, f.transform.position) < 0.01f);
+        Assert.Equal(ManipulationType.none, InputController.instance.manipulationType);
+
+        // A click over the UI cancels: the loaded object is removed.
+        Harness.Run("click Armchair Blue", "mouse 640 360");
+        Furniture blue = UnityEngine.Object.FindObjectsOfType<Furniture>().Single(x => x.myDetails.id == "1002");
+        Harness.Run("overui true", "press", "release", "overui false");
+        Assert.True(blue == null);
+        Assert.False(c.isDragging);
+        Assert.True(f != null);
+
+        // Hide and show.
+        Harness.Run("click HideButton");
+        Assert.Null(Harness.Go("NavigationMenu"));
+        Assert.Null(Harness.Go("ContentMenu"));
+        Assert.Equal("Show", Harness.Go("HideButton").GetComponent<UnityEngine.UI.Text>().text);
+        Harness.Run("click HideButton");
+        Assert.NotNull(Harness.Go("ContentMenu"));
+        Assert.Equal("Hide", Harness.Go("HideButton").GetComponent<UnityEngine.UI.Text>().text);
+    }
+
+    [Fact]
+    public void J12_Photo_DoubleClickShowsItAt36PercentOfScreenWidth()
+    {
+        StartViewer();
+        Harness.WaitFor(() => Harness.Find<Photo>() != null && LoadSaveManager.planLoaded);
+        Photo photo = Harness.Find<Photo>();
+        UIManager ui = UIManager.instance;
+        Harness.ClickOn(photo.transform.position);
+        Assert.Null(ui.rawImage.texture);
+        Harness.ClickOn(photo.transform.position);
+        Harness.WaitFor(() => ui.rawImage.texture != null, 2);
+        Assert.True(ui.photoHolder.activeSelf);
+        Assert.True(ui.rawImage.gameObject.activeSelf);
+        Assert.Equal(photo.gameObject, InputController.instance.selectedModel);
+        Texture t = ui.rawImage.texture;
+        Assert.Equal(new Vector2(4, 3), new Vector2(t.width, t.height));
+        Vector2 size = ui.rawImage.transform.parent.GetComponent<RectTransform>().sizeDelta;
+        Assert.Equal(1280 * 0.36f, size.x, 2);
+        Assert.Equal(3 * 1280 * 0.36f / 4, size.y, 2);
+    }
+
+    [Fact]
+    public void J13_Walkthrough_FadesTeleportsPansAndWalksStops()
+    {
+        StartViewer();
+        Harness.WaitFor(() => LoadSaveManager.planLoaded && PathNode.allNodes.Count > 5);
+        Transform walker = Harness.Find<PathFinder>().transform;
+        Transform living = Harness.Go("Living Room").transform, kitchen = Harness.Go("Kitchen").transform, stairs = Harness.Go("Stairs").transform;
+        UnityEngine.UI.Image fade = Harness.Go("FadeImage").GetComponent<UnityEngine.UI.Image>();
+        Harness.Run("PathFinder BeginWalkthrough");
+        Harness.WaitFor(() => fade.color.a > 0.99f, 2);
+        Assert.NotEqual(living.position, walker.position);
+        Harness.WaitFor(() => walker.position == living.position, 1);
+        Assert.Equal(living.rotation.eulerAngles.y, walker.rotation.eulerAngles.y, 1);
+        Harness.WaitFor(() => fade.color.a < 0.01f, 2);
+        // Pans by the stop's 90 degrees one way, then the other, then back.
+        Harness.WaitFor(() => Mathf.Abs(Mathf.DeltaAngle(walker.eulerAngles.y, living.eulerAngles.y + 90)) < 0.1f, 6);
+        Harness.WaitFor(() => Mathf.Abs(Mathf.DeltaAngle(walker.eulerAngles.y, living.eulerAngles.y - 90)) < 0.1f, 6);
+        Harness.WaitFor(() => walker.position != living.position, 8);
+        Harness.Wait(1);
+        Assert.True(Vector3.Distance(walker.position, kitchen.position) > 0.1f, "walks, not teleports");
+        Harness.WaitFor(() => walker.position == kitchen.position, 10);
+
+        // An area button walks to its node.
+        GameObject button = UnityEngine.Object.Instantiate(UIManager.instance.areaTagHolder);
+        button.transform.SetParent(UIManager.instance.transform);
+        button.GetComponent<AreaNavButton>().pathNode = stairs.GetComponent<PathNode>();
+        Harness.Wait(2);
+        Harness.Run(button.name + " BeginWalkTo");
+        Harness.WaitFor(() => walker.position == stairs.position, 10);
+    }
+
+    /// <summary>
+    /// An empty folder as Application.persistentDataPath (it stays for the tests after).
+    /// </summary>
+    internal static string FreshDataPath()
+    {
+        string dir = Path.Combine(Path.GetTempPath(), "t2-data-" + Guid.NewGuid().ToString("N"));
+        Directory.CreateDirectory(dir);
+        PlayerHost.PersistentDataPath = dir;
+        return dir;
+    }
+
+    [Fact]
+    public void J14_Settings_ApplyAtOnceSaveRestartCancel()
+    {
+        string file = Path.Combine(FreshDataPath(), "Settings.cfg");
+        StartViewer();
+        SettingsManager s = Harness.Find<SettingsManager>();
+        QualityControl q = Harness.Find<QualityControl>();
+        Assert.Equal(GraphicQualitySetting.Auto, q.graphicSetting);
+        bool full = !s.fullscreenToggle.isOn;
+        Harness.Run("click SettingsButton", "click fullscreenToggle");
+        Assert.True(s.settingsPanel.activeSelf);
+        Assert.Equal(full, Screen.fullScreen);
+        s.resolutionDropdown.value = 3;
+        Assert.Equal(1920, Screen.width);
+        Assert.Equal(1080, Screen.height);
+        s.qualityDropdown.value = 2;
+        Assert.Equal(0, QualitySettings.GetQualityLevel());
+        Assert.Equal(GraphicQualitySetting.Low, q.graphicSetting);
+        // Auto: once loaded, the monitor runs and raises the level at 60 fps.
+        Harness.WaitFor(() => q.loader.Loaded);
+        s.qualityDropdown.value = 3;
+        Assert.True(q.autoQualityRunning);
+        Assert.True(q.warningObject.activeSelf);
+        Harness.WaitFor(() => QualitySettings.GetQualityLevel() == 1, 6);
+        s.qualityDropdown.value = 1;
+        Assert.False(q.autoQualityRunning);
+        Assert.Equal(1, QualitySettings.GetQualityLevel());
+
+        Harness.Run("click saveButton");
+        Assert.False(s.settingsPanel.activeSelf);
+        GameSettings saved = JsonUtility.FromJson<GameSettings>(File.ReadAllText(file));
+        Assert.Equal(new object[] { full, 3, 1 }, new object[] { saved.isFullscreen, saved.resolutionIndex, saved.quality });
+
+        // Cancel hides the panel; the change stays applied but is not written.
+        Harness.Run("click SettingsButton", "click fullscreenToggle", "click cancelButton");
+        Assert.False(s.settingsPanel.activeSelf);
+        Assert.Equal(!full, Screen.fullScreen);
+        Assert.Equal(full, JsonUtility.FromJson<GameSettings>(File.ReadAllText(file)).isFullscreen);
+
+        // A restart reads the file back and applies it.
+        StartViewer();
+        s = Harness.Find<SettingsManager>();
+        Assert.Equal(full, s.fullscreenToggle.isOn);
+        Assert.Equal(3, s.resolutionDropdown.value);
+        Assert.Equal(1, s.qualityDropdown.value);
+        Assert.Equal(new object[] { 1920, 1080, full }, new object[] { Screen.width, Screen.height, Screen.fullScreen });
+        Assert.Equal(1, QualitySettings.GetQualityLevel());
+        Assert.Equal(GraphicQualitySetting.Medium, Harness.Find<QualityControl>().graphicSetting);
+        FreshDataPath();
     }
 }

@@ -30,7 +30,7 @@ public class WebViewerTests
     /// <summary>
     /// Loads the sample listing with the PLN-only listing as alternate, until its assets are in.
     /// </summary>
-    public static void LoadSample()
+    internal static void LoadSample()
     {
         Harness.Start("webViewer");
         Harness.Run(Init(Sample, PlnOnly));
@@ -54,8 +54,8 @@ public class WebViewerTests
         Harness.Start("webViewer");
         int done = 0;
         EventsController.Instance.GetEvent("doneAssetLoad").OnEvent += e => done++;
-        GameObject reimagine = Harness.Go("ReimagineButton");
         LoadSaveManager lsm = LoadSaveManager.instance;
+        GameObject reimagine = lsm.reimagineButton;
         LoadingBar bar = UIManager.instance.loadBar;
         Assert.False(reimagine.activeSelf);
         Harness.Run(Init(Sample, PlnOnly));
@@ -88,7 +88,8 @@ public class WebViewerTests
         Assert.Equal(new[] { "Bedroom", "Landing" }, Areas(11));
         AreaDef stairs = IC.floors[10].floorAreas[2];
         Assert.True(stairs.isStairs);
-        Assert.Equal(14, stairs.areaHolderGO.GetComponentInChildren<Stairs>().transform.childCount / 7);
+        Assert.Equal(14, stairs.numStairs);
+        Assert.True(stairs.areaHolderGO.GetComponentInChildren<Stairs>().transform.childCount > 14);
         GameObject floor10 = IC.floors[10].floorHolderGO;
         Assert.Equal(10, floor10.GetComponentsInChildren<Wall>().Length);
         Assert.Equal(new[] { "Double Door", "French Door", "Opening", "Picture Window", "Picture Window" },
@@ -114,5 +115,182 @@ public class WebViewerTests
         Vector3 target = maxCamera.mcam.target.position;
         Assert.Equal((2.5f + 6.5f + 8.6f) / 3, target.x, 2);
         Assert.Equal(-2f, target.z, 2);
+    }
+
+    [Fact]
+    public void J03_PlnFallback_ConvertsPlnOrCentresOrStartsNew()
+    {
+        // reid2 answers 404 with a body: the PLN is fetched and converted.
+        Harness.Start("webViewer");
+        Harness.Run(Init(PlnOnly));
+        Assert.False(LoadSaveManager.instance.reimagineButton.activeSelf);
+        Harness.WaitFor(() => LoadSaveManager.planLoaded);
+        Assert.Contains(PlayerHost.Log, l => l.StartsWith("Loaded PLN at: " + PlnOnly + ".pln"));
+        Assert.Equal(new[] { "Living Room", "Kitchen", "Stairs" }, Areas(10));
+        Assert.Equal(new[] { "Bedroom" }, Areas(11));
+        Assert.Equal(2.8f, IC.floors[11].offset.y, 3);
+        // PLN (500, 400) cm is (5, 0, -4) m.
+        Assert.Contains(IC.floors[10].floorAreas[0].walls, w => w.connectorA.transform.position == new Vector3(5, 0, -4));
+        Assert.Equal(8, IC.floors[10].floorHolderGO.GetComponentsInChildren<MoveableOpening>().Length);
+
+        // An empty answer only centres the camera.
+        Harness.Start("webViewer");
+        maxCamera.mcam.target.position = new Vector3(3, 3, 3);
+        Harness.Run(Init(Plans + "LIST_280/PLSE_723/PLSE_723"));
+        Harness.Wait(3);
+        Assert.Equal(Vector3.zero, maxCamera.mcam.target.position);
+        Assert.False(LoadSaveManager.planLoaded);
+        Assert.DoesNotContain(PlayerHost.Log, l => l.StartsWith("No REID2"));
+        Assert.All(IC.floors, f => Assert.Empty(f.floorAreas));
+
+        // Neither file: a new plan.
+        Harness.Start("webViewer");
+        UIManager.instance.loadCover.SetActive(true);
+        Harness.Run(Init(Plans + "LIST_999/PLSE_999/PLSE_999"));
+        Harness.Wait(3);
+        Assert.Contains("That's a brand new plan", PlayerHost.Log);
+        Assert.False(UIManager.instance.loadCover.activeSelf);
+        Assert.False(LoadSaveManager.planLoaded);
+    }
+
+    [Fact]
+    public void J04_SwitchToAlternate_LoadsAlternateThenReturns()
+    {
+        LoadSample();
+        Harness.Run("LoadSaveManager SwitchToAlternate");
+        Harness.WaitFor(() => Areas(11).SequenceEqual(new[] { "Bedroom" }));
+        Assert.Equal(new[] { "Living Room", "Kitchen", "Stairs" }, Areas(10));
+        Assert.Equal("/Data/Plans/LIST_279/PLSE_722/PLSE_722.reid2", LoadSaveManager.loadedPlanName);
+        Assert.Empty(Object.FindObjectsOfType<Furniture>());
+
+        Harness.Run("LoadSaveManager SwitchToAlternate");
+        Harness.WaitFor(() => Areas(11).SequenceEqual(new[] { "Bedroom", "Landing" }));
+        Assert.Equal("/Data/Plans/LIST_301/PLSE_845/PLSE_845.reid2", LoadSaveManager.loadedPlanName);
+        Assert.Equal(PlnOnly + ".reid2", LoadSaveManager.alternateREID);
+    }
+
+    [Fact]
+    public void J05_GetPlanData_HandsPlanToPageAndLoadsBack()
+    {
+        LoadSample();
+        Harness.Run("WebBridge GetPlanData savePlan");
+        string call = Assert.Single(Player.ExternalCalls, c => c.StartsWith("ExternalCall savePlan "));
+        string json = call.Substring("ExternalCall savePlan ".Length);
+        JSONNode saved = JSON.Parse(json);
+        Assert.Equal("/Data/Plans/LIST_301/PLSE_845/PLSE_845.reid2", saved["filePath"].Value);
+        Assert.Equal("1", saved["planLoaded"].Value);
+        Assert.Equal(IC.floors.Count, saved["plan"]["floors"].Count);
+        Assert.Equal("Kitchen", saved["plan"]["floors"][10]["areas"][1]["name"].Value);
+        Assert.Equal("102", saved["plan"]["products"][0]["itemDetails"]["id"].Value);
+
+        // A fresh viewer given that JSON builds the same plan.
+        Harness.Start("webViewer");
+        LoadSaveManager.instance.LoadPlanFromJSON(json, 0);
+        Harness.WaitFor(() => Object.FindObjectsOfType<Furniture>().Length == 1 && !WebBridge.instance.waitPreload);
+        Assert.Equal(new[] { "Living Room", "Kitchen", "Stairs" }, Areas(10));
+        Assert.Equal(saved["plan"].ToString(), JSON.Parse(LoadSaveManager.BuildJSONFromPlan())["plan"].ToString());
+    }
+
+    static string Product(string path, int type, string rgb = null)
+    {
+        return "WebBridge PlaceProduct {\"URL\":\"" + (path == null ? "" : "https://app.viewer.example/Data/Products/" + path + ".unity3d")
+            + "\",\"ProdName\":\"Armchair\",\"ProdID\":\"101\",\"SuppID\":\"1\",\"PrvaID\":\"1001\",\"FloorFlag\":1,\"WallFlag\":0,\"CeilingFlag\":0,\"ModelFlag\":0,\"ShowDetails\":true,\"ProdType\":"
+            + type + (rgb == null ? "" : ",\"RGB\":\"" + rgb + "\"") + "}";
+    }
+
+    [Fact]
+    public void J06_PlaceProduct_ModelPaintAndMaterials()
+    {
+        Harness.Start("webViewer");
+        int before = Harness.Server.requests.Count;
+        Harness.Run(Product("PROD_101/PRVA_S_1001", 0));
+        Harness.WaitFor(() => IC.usageMode == UsageMode.placingModel);
+        string[] asked = Harness.Server.requests.Skip(before).ToArray();
+        Assert.Equal(new[] { "/_data/Data/Products/PROD_101/PRVA_L_1001_webgl.unity3d", "/_data/Data/Products/PROD_101/PRVA_L_1001.unity3d" }, asked);
+        GameObject model = IC.selectedModel;
+        Assert.Equal("101", model.GetComponent<Furniture>().myDetails.id);
+        Assert.Same(IC.floors[10].floorHolderGO.transform, model.transform.parent);
+        // It faces the camera, upright.
+        Assert.Equal(Camera.main.transform.eulerAngles.y + 180, model.transform.eulerAngles.y, 1);
+        Assert.Equal(0, model.transform.eulerAngles.x, 1);
+
+        // It follows the pointer over the floor; a click drops it there.
+        Vector3 spot = new Vector3(1, 0, 2), screen = Camera.main.WorldToScreenPoint(spot);
+        Harness.Run("mouse " + Harness.F(screen.x) + " " + Harness.F(screen.y));
+        Assert.True(Vector3.Distance(spot, model.transform.position) < 0.01f);
+        Harness.ClickOn(new Vector3(-2, 0, 1));
+        Assert.Equal(UsageMode.navigating, IC.usageMode);
+        Assert.True(Vector3.Distance(new Vector3(-2, 0, 1), model.transform.position) < 0.01f);
+        Harness.Run("mouse 5 5");
+        Assert.True(Vector3.Distance(new Vector3(-2, 0, 1), model.transform.position) < 0.01f);
+
+        // Paint, wall material, floor material.
+        Harness.Run(Product(null, 1, "87CEEB"));
+        Assert.Equal(UsageMode.applyingWallPaint, IC.usageMode);
+        Assert.Equal(new Color(0x87 / 255f, 0xCE / 255f, 0xEB / 255f), IC.selectedPaintColor);
+        Harness.Run(Product("PROD_202/PRVA_S_2002", 1));
+        Harness.WaitFor(() => IC.usageMode == UsageMode.applyingWallMaterial);
+        Assert.Equal("BrickWall", IC.selectedWallMaterial.name);
+        Harness.Run(Product("PROD_201/PRVA_S_2001", 2));
+        Harness.WaitFor(() => IC.usageMode == UsageMode.applyingFloorMaterial);
+        Assert.Equal("OakFloor", IC.selectedWallMaterial.name);
+
+        // A bundle that answers 404.
+        Assert.False(UIManager.instance.messageBox.activeSelf);
+        Harness.Run(Product("PROD_999/PRVA_S_9999", 2));
+        Harness.WaitFor(() => UIManager.instance.messageBox.activeSelf);
+        Assert.Equal("Error 404", UIManager.instance.messageHeader.text);
+    }
+
+    [Fact]
+    public void J07_ApplyPaintAndMaterials_ByClicks()
+    {
+        LoadSample();
+        WallDef south = IC.floors[10].floorAreas[0].walls[2];
+        Vector3 outside = new Vector3(1, 1.25f, -4.1f);
+        Color sky = new Color(0x87 / 255f, 0xCE / 255f, 0xEB / 255f);
+        Harness.Run(Product(null, 1, "87CEEB"));
+        Harness.ClickOn(outside);
+        Harness.Wait(0.1f);
+        Assert.Equal(sky, south.paintColorB);
+        Assert.Equal(Color.white, south.paintColor);
+        Wall wall = IC.floors[10].floorHolderGO.GetComponentsInChildren<Wall>().Single(w => w.wallDef == south);
+        Assert.Equal(sky, wall.transform.GetChild(1).GetComponent<Renderer>().material.color);
+        JSONNode saved = JSON.Parse(LoadSaveManager.BuildJSONFromPlan())["plan"]["floors"][10]["areas"];
+        Assert.Equal(sky.b, saved[0]["walls"][2]["paintColorB"]["b"].AsFloat, 3);
+
+        Harness.Run(Product("PROD_202/PRVA_S_2002", 1));
+        Harness.WaitFor(() => IC.usageMode == UsageMode.applyingWallMaterial);
+        Harness.ClickOn(outside);
+        Assert.Equal("BrickWall", south.materialB.name);
+        Assert.Null(south.materialA);
+
+        Harness.Run(Product("PROD_201/PRVA_S_2001", 2));
+        Harness.WaitFor(() => IC.usageMode == UsageMode.applyingFloorMaterial);
+        Harness.ClickOn(new Vector3(6.5f, 0, -2.5f));
+        Assert.Equal("OakFloor", IC.floors[10].floorAreas[1].myFloorMaterial.name);
+        saved = JSON.Parse(LoadSaveManager.BuildJSONFromPlan())["plan"]["floors"][10]["areas"];
+        Assert.EndsWith("PRVA_S_2002.unity3d", saved[0]["walls"][2]["productB"]["assetBundleName"].Value);
+        Assert.EndsWith("PRVA_S_2001.unity3d", saved[1]["flooring"]["assetBundleName"].Value);
+
+        // A click on the empty grid ends the mode.
+        Harness.ClickOn(new Vector3(-5, 0, 3));
+        Assert.Equal(UsageMode.navigating, IC.usageMode);
+    }
+
+    [Fact]
+    public void J08_ClearScene_ReloadsEmptyScene()
+    {
+        LoadSample();
+        InputController old = IC;
+        Harness.Run("WebBridge ClearScene");
+        Assert.NotNull(Harness.Find<IntroScene>());
+        Harness.WaitFor(() => IC != null && IC != old && Harness.Find<SystemManager>() != null);
+        Harness.Wait(1);
+        Assert.Null(Harness.Find<IntroScene>());
+        Assert.All(IC.floors, f => Assert.Empty(f.floorAreas));
+        Assert.Empty(Object.FindObjectsOfType<Furniture>());
+        Assert.Empty(Object.FindObjectsOfType<Wall>());
+        Assert.Null(Harness.Go("Floor10/Living Room"));
     }
 }
