@@ -13,7 +13,6 @@ public class EditingTests
     static void StartPlan()
     {
         Harness.Start("fullApp");
-        Directory.SetCurrentDirectory(Path.Combine(Harness.Data, "_data", "Data"));
         Harness.Run("WebBridge InitProperty {\"PlanFile\":\"" + Harness.Listing(301, 845, "pln") + "\",\"ReidFile\":\"" + Harness.Listing(301, 845, "reid2")
             + "\",\"PlanFile2\":\"\",\"ReidFile2\":\"\",\"PlseID\":845,\"ListID\":301}");
         Harness.WaitFor(() => Harness.Find<Furniture>() != null && !UIManager.instance.loadBar.IsLoading);

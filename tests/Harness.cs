@@ -2,6 +2,7 @@
 // http_proxy pointed at it, and the player's own builds and commands.
 using System;
 using System.IO;
+using System.Reflection;
 using ListingStub;
 using UnityEngine;
 using Xunit;
@@ -12,12 +13,14 @@ public static class Harness
 {
     public static ListingServer Server;
     public static string Data = Path.Combine(AppContext.BaseDirectory, "data");
+    public static string PlayerDir = Path.Combine(Data, "viewer", "bin");
 
     /// <summary>
     /// Fresh player of that build, with the server up before the first download. The desktop
-    /// builds read ../../_data from their working folder, so it sits two below the data.
+    /// builds read ../../_data from their working folder, so it sits two below the data. A
+    /// command line, when given, is what the scripts read from Environment.GetCommandLineArgs.
     /// </summary>
-    public static void Start(string build)
+    public static void Start(string build, string commandLine = null)
     {
         if (Server == null)
         {
@@ -25,9 +28,20 @@ public static class Harness
             int port = Server.Start(0);
             Environment.SetEnvironmentVariable("http_proxy", "http://127.0.0.1:" + port);
         }
-        Directory.SetCurrentDirectory(Directory.CreateDirectory(Path.Combine(Data, "viewer", "bin")).FullName);
-        Player.Output = null;
-        Player.Start(build);
+        Directory.SetCurrentDirectory(Directory.CreateDirectory(PlayerDir).FullName);
+        FieldInfo args = typeof(Environment).GetField("s_commandLineArgs", BindingFlags.NonPublic | BindingFlags.Static);
+        object own = args.GetValue(null);
+        if (commandLine != null)
+            args.SetValue(null, new[] { Path.Combine(AppContext.BaseDirectory, "Player.dll"), build, commandLine });
+        try
+        {
+            Player.Output = null;
+            Player.Start(build);
+        }
+        finally
+        {
+            args.SetValue(null, own);
+        }
     }
 
     public static void Run(params string[] lines)

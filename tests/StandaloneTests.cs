@@ -9,33 +9,12 @@ using Xunit;
 
 public class StandaloneTests
 {
-    static string ViewerDir
-    {
-        get { return Path.Combine(Harness.Data, "viewer", "standalone"); }
-    }
-
     /// <summary>
-    /// The standalone viewer in this process, launched with that command line (ArgumentReceiver
-    /// reads it at its Start) from a folder two below the data, as its ../../_data paths expect.
+    /// The standalone viewer in this process, launched with that command line.
     /// </summary>
     internal static void StartViewer(string arguments = "list=301&plan=845&version=1.0&")
     {
-        if (Harness.Server == null)
-            Harness.Start("webViewer");
-        Directory.CreateDirectory(ViewerDir);
-        Directory.SetCurrentDirectory(ViewerDir);
-        FieldInfo args = typeof(Environment).GetField("s_commandLineArgs", BindingFlags.NonPublic | BindingFlags.Static);
-        object own = args.GetValue(null);
-        args.SetValue(null, new[] { Path.Combine(AppContext.BaseDirectory, "Player.dll"), "standaloneViewer", arguments });
-        try
-        {
-            Player.Output = null;
-            Player.Start("standaloneViewer");
-        }
-        finally
-        {
-            args.SetValue(null, own);
-        }
+        Harness.Start("standaloneViewer", arguments);
     }
 
     /// <summary>
@@ -46,15 +25,13 @@ public class StandaloneTests
     {
         if (Harness.Server == null)
             Harness.Start("webViewer");
-        string dir = ViewerDir;
-        Directory.CreateDirectory(dir);
         ProcessStartInfo psi = new ProcessStartInfo("dotnet");
         psi.ArgumentList.Add(Path.Combine(AppContext.BaseDirectory, "Player.dll"));
         psi.ArgumentList.Add("standaloneViewer");
         if (arguments != null)
             psi.ArgumentList.Add(arguments);
         psi.Environment["http_proxy"] = Environment.GetEnvironmentVariable("http_proxy");
-        psi.Environment["PLAYER_DIR"] = dir;
+        psi.Environment["PLAYER_DIR"] = Harness.PlayerDir;
         psi.RedirectStandardInput = psi.RedirectStandardOutput = true;
         psi.UseShellExecute = false;
         using (Process p = Process.Start(psi))
@@ -175,6 +152,19 @@ public class StandaloneTests
         Assert.True(blue == null);
         Assert.False(c.isDragging);
         Assert.True(f != null);
+
+        // While a slow download runs, a right-click on the dropped placeholder shows its delete
+        // button, and a click on that button cancels it.
+        PlayerHost.DownloadFrames = 120;
+        Harness.Run("click Armchair Grey", "mouse 600 300", "press", "release", "press 1", "release 1");
+        GameObject placeholder = c.dragObjInstances.Single();
+        GameObject delete = placeholder.transform.Find("DeleteButton").gameObject;
+        Assert.True(delete.activeSelf);
+        Harness.ClickAt(Commands.ScreenPoint(delete));
+        Assert.True(placeholder == null);
+        Assert.Empty(c.dragObjInstances);
+        Assert.Equal(ManipulationType.none, InputController.instance.manipulationType);
+        PlayerHost.DownloadFrames = 0;
 
         // Hide and show.
         Harness.Run("click HideButton");

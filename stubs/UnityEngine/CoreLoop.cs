@@ -308,7 +308,13 @@ namespace UnityEngine
                 c.m_stack.Push(nested);
                 return false;
             }
-            // WWW, AssetBundleRequest and any other object: one frame.
+            // WWW, AssetBundleRequest and any other object: one frame (a WWW until it is done).
+            if (y is WWW www && !www.isDone)
+            {
+                c.m_wait = Coroutine.Wait.Custom;
+                c.m_custom = new WaitUntil(() => www.isDone);
+                return true;
+            }
             c.m_wait = Coroutine.Wait.Frame;
             return true;
         }

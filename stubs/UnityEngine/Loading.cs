@@ -25,13 +25,16 @@ namespace UnityEngine
         {
             this.url = url;
             responseHeaders = new Dictionary<string, string>();
+            m_ReadyFrame = Time.frameCount + PlayerHost.DownloadFrames;
             Load();
         }
 
         public static WWW LoadFromCacheOrDownload(string url, int version) { return new WWW(url); }
 
-        public bool isDone { get { return true; } }
-        public float progress { get { return 1f; } }
+        // The body is read at once; isDone waits PlayerHost.DownloadFrames frames, as a slow network would.
+        int m_ReadyFrame;
+        public bool isDone { get { return Time.frameCount >= m_ReadyFrame; } }
+        public float progress { get { return isDone ? 1f : 0f; } }
         public string error { get { return m_Error; } }
         public byte[] bytes { get { return m_Bytes; } }
         public int bytesDownloaded { get { return m_Bytes.Length; } }

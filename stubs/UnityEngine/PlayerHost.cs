@@ -17,6 +17,10 @@ namespace UnityEngine
         public static float DeltaTime = 1f / 60f;
         // Set by Application.Quit.
         public static bool QuitRequested;
+        /// <summary>
+        /// Frames a download takes before its WWW is done (0: done at once); Reset sets it back to 0.
+        /// </summary>
+        public static int DownloadFrames;
 
         public static void RegisterScene(int buildIndex, Action build) { Engine.scenes[buildIndex] = build; }
         // Deferred to the end of the next frame, as SceneManager.LoadScene.
@@ -50,6 +54,7 @@ namespace UnityEngine
             Log.Clear();
             OpenedURLs.Clear();
             QuitRequested = false;
+            DownloadFrames = 0;
             EngineResetHooks.Run();
         }
     }
