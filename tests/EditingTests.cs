@@ -223,14 +223,16 @@ public class EditingTests
         Assert.Equal(n - 1, wall.openings.Count);
         Assert.Equal(door.myOpening.subType, IC.cursorOpening.subType);
 
-        // the front wall of the living room runs along z = -4 from x 0 to 5
+        // the front wall of the living room runs along z = -4 from x 5 to 0
+        Harness.ClickOn(new Vector3(4.95f, 1, -4.08f));                 // runs past the wall's start
+        Assert.Equal(n - 1, wall.openings.Count);
         Harness.ClickOn(new Vector3(4, 1, -4.08f));
         Assert.Equal(n, wall.openings.Count);
         MoveableOpening placed = Object.FindObjectsOfType<MoveableOpening>().First(m => wall.openings.Contains(m.myOpening));
         Assert.Equal(4f, placed.transform.position.x, 1);
         Assert.Equal(-4f, placed.transform.position.z, 1);
         Harness.ClickOn(new Vector3(3.7f, 1, -4.08f));                  // overlaps the one just placed
-        Harness.ClickOn(new Vector3(4.95f, 1, -4.08f));                 // runs past the wall's end
+        Harness.ClickOn(new Vector3(0.3f, 1, -4.08f));                  // runs past the wall's end
         Assert.Equal(n, wall.openings.Count);
         Assert.Equal(UsageMode.placingDoor, IC.usageMode);
         Harness.ClickOn(new Vector3(3, 0, -8));                          // the grid ends placing
