@@ -16,26 +16,37 @@ public static class Harness
     public static string PlayerDir = Path.Combine(Data, "viewer", "bin");
 
     /// <summary>
-    /// Fresh player of that build, with the server up before the first download. The desktop
-    /// builds read ../../_data from their working folder, so it sits two below the data. A
-    /// command line, when given, is what the scripts read from Environment.GetCommandLineArgs.
+    /// The listing server stand-in on a free loopback port, http_proxy pointed at it before the
+    /// first download; started once for the whole run.
+    /// </summary>
+    public static void Serve()
+    {
+        if (Server != null)
+            return;
+        Server = new ListingServer(Data);
+        Environment.SetEnvironmentVariable("http_proxy", "http://127.0.0.1:" + Server.Start(0));
+    }
+
+    /// <summary>
+    /// Fresh player of that build, with the server up. The desktop builds read ../../_data from
+    /// their working folder, so it sits two below the data. A command line, when given, is what
+    /// the scripts read from Environment.GetCommandLineArgs while the player starts.
     /// </summary>
     public static void Start(string build, string commandLine = null)
     {
-        if (Server == null)
-        {
-            Server = new ListingServer(Data);
-            int port = Server.Start(0);
-            Environment.SetEnvironmentVariable("http_proxy", "http://127.0.0.1:" + port);
-        }
+        Serve();
         Directory.SetCurrentDirectory(Directory.CreateDirectory(PlayerDir).FullName);
+        Player.Output = null;
+        if (commandLine == null)
+        {
+            Player.Start(build);
+            return;
+        }
         FieldInfo args = typeof(Environment).GetField("s_commandLineArgs", BindingFlags.NonPublic | BindingFlags.Static);
         object own = args.GetValue(null);
-        if (commandLine != null)
-            args.SetValue(null, new[] { Path.Combine(AppContext.BaseDirectory, "Player.dll"), build, commandLine });
+        args.SetValue(null, new[] { Path.Combine(AppContext.BaseDirectory, "Player.dll"), build, commandLine });
         try
         {
-            Player.Output = null;
             Player.Start(build);
         }
         finally

@@ -23,8 +23,7 @@ public class StandaloneTests
     /// </summary>
     static string RunPlayer(string arguments, string commands)
     {
-        if (Harness.Server == null)
-            Harness.Start("webViewer");
+        Harness.Serve();
         ProcessStartInfo psi = new ProcessStartInfo("dotnet");
         psi.ArgumentList.Add(Path.Combine(AppContext.BaseDirectory, "Player.dll"));
         psi.ArgumentList.Add("standaloneViewer");
