@@ -65,7 +65,7 @@ namespace UnityEngine
         internal static readonly List<InvokeEntry> invokes = new List<InvokeEntry>();
         internal static readonly List<KeyValuePair<Object, float>> pendingDestroys = new List<KeyValuePair<Object, float>>();
         internal static readonly Dictionary<int, Action> scenes = new Dictionary<int, Action>();
-        internal static int pendingScene = -1, activeScene = -1;
+        internal static int pendingScene = -1;
         internal static bool inReset, dirty;
         static readonly Dictionary<(Type, string, int), MethodInfo> s_methods = new Dictionary<(Type, string, int), MethodInfo>();
         static readonly Assembly s_engine = typeof(Engine).Assembly;
@@ -439,7 +439,6 @@ namespace UnityEngine
                 if (!Object.Alive(g) || g.m_transform.m_parent != null || g.m_isAsset || g.m_dontDestroy) continue;
                 DestroyNow(g);
             }
-            activeScene = index;
             Time.s_levelLoadTime = Time.s_time;
             Action build;
             if (!scenes.TryGetValue(index, out build)) { Debug.LogError("Scene with build index " + index + " is not registered."); return; }
@@ -473,7 +472,6 @@ namespace UnityEngine
             pendingDestroys.Clear();
             scenes.Clear();
             pendingScene = -1;
-            activeScene = -1;
             Time.ResetState();
             Random.InitState(0);
         }
@@ -570,7 +568,6 @@ namespace UnityEngine
         public static string version = "1.0";
         public static bool runInBackground = true;
         public static int targetFrameRate = -1;
-        public static int loadedLevel { get { return Engine.activeScene; } }
         public static void LoadLevel(int index) { SceneManagement.SceneManager.LoadScene(index); }
         public static void ExternalCall(string functionName, params object[] args)
         {
@@ -579,23 +576,13 @@ namespace UnityEngine
         }
         public static void ExternalEval(string script) { ExternalCall("eval", script); }
         public static void OpenURL(string url) { PlayerHost.OpenedURLs.Add(url); }
-        public static void Quit() { PlayerHost.QuitRequested = true; }
     }
 }
 
 namespace UnityEngine.SceneManagement
 {
-    public struct Scene
-    {
-        internal int m_index;
-        public int buildIndex { get { return m_index; } }
-        public string name { get { return m_index < 0 ? "" : "Scene" + m_index; } }
-        public bool isLoaded { get { return m_index >= 0; } }
-    }
-
     public static class SceneManager
     {
         public static void LoadScene(int sceneBuildIndex) { Engine.pendingScene = sceneBuildIndex; }
-        public static Scene GetActiveScene() { return new Scene { m_index = Engine.activeScene }; }
     }
 }

@@ -15,8 +15,6 @@ namespace UnityEngine
         public static string AbsoluteURL = "";
         // Unscaled length of one frame in seconds (Time.deltaTime is this times Time.timeScale).
         public static float DeltaTime = 1f / 60f;
-        // Set by Application.Quit.
-        public static bool QuitRequested;
         /// <summary>
         /// Frames a download takes before its WWW is done (0: done at once); Reset sets it back to 0.
         /// </summary>
@@ -25,7 +23,6 @@ namespace UnityEngine
         public static void RegisterScene(int buildIndex, Action build) { Engine.scenes[buildIndex] = build; }
         // Deferred to the end of the next frame, as SceneManager.LoadScene.
         public static void LoadScene(int buildIndex) { SceneManagement.SceneManager.LoadScene(buildIndex); }
-        public static int ActiveScene { get { return Engine.activeScene; } }
 
         public static void Frame() { Engine.Frame(); }
         public static void Run(float seconds)
@@ -53,7 +50,6 @@ namespace UnityEngine
             Engine.Reset();
             Log.Clear();
             OpenedURLs.Clear();
-            QuitRequested = false;
             DownloadFrames = 0;
             EngineResetHooks.Run();
         }
