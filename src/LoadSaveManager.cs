@@ -106,9 +106,13 @@ public class LoadSaveManager : MonoBehaviour
 
         outJSON["floors"] = new JSONArray();
 
-        //turn all floors on just for this, then turn them off again
+        //turn all floors on just for this, then turn them back as they were
+        List<bool> wasActive = new List<bool>();
         foreach (FloorDef f in InputController.instance.floors)
+        {
+            wasActive.Add(f.floorHolderGO.activeSelf);
             f.floorHolderGO.SetActive(true);
+        }
 
         for (int i = 0; i < InputController.instance.floors.Count; i++)
             outJSON["floors"].Add(InputController.instance.floors[i].ToJSON());
@@ -119,6 +123,8 @@ public class LoadSaveManager : MonoBehaviour
         foreach (Furniture item in fItems)
             outJSON["products"].Add(item.ToJSON());
 
+        for (int i = 0; i < InputController.instance.floors.Count; i++)
+            InputController.instance.floors[i].floorHolderGO.SetActive(wasActive[i]);
 
         ret["filePath"] = new JSONData(loadedPlanName);
         ret["plan"] = outJSON;

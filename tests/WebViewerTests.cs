@@ -174,6 +174,8 @@ public class WebViewerTests
     {
         LoadSample();
         Harness.Run("WebBridge GetPlanData savePlan");
+        // The floors above 10 stay hidden, as after the load.
+        Assert.DoesNotContain(IC.floors.Skip(11), f => f.floorHolderGO.activeSelf);
         string call = Assert.Single(Player.ExternalCalls, c => c.StartsWith("ExternalCall savePlan "));
         string json = call.Substring("ExternalCall savePlan ".Length);
         JSONNode saved = JSON.Parse(json);
