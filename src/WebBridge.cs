@@ -108,9 +108,6 @@ public class WebBridge : MonoBehaviour
 				else
 				{
 					Debug.Log ("Adding to AssetManager :" + url);
-					// On success the bundle is stored under the platform-specific name, and the
-					// lookup below uses that key.
-					url = newUrl;
 					assetManager.Add (url, www.assetBundle);
 				}
 				www.Dispose();

@@ -281,6 +281,11 @@ public class EditingTests
         Harness.Run("click 0", "wait 0.5");
         Assert.Equal(UsageMode.placingModel, IC.usageMode);
         Assert.Equal("Armchair", IC.selectedModel.GetComponent<Furniture>().myDetails.name);
+        // The sofa's platform bundle (_windows) was loaded for the plan's sofa: a second sofa.
+        Harness.Run("click 1", "wait 0.5");
+        Assert.Equal("Sofa", IC.selectedModel.GetComponent<Furniture>().myDetails.name);
+        Assert.Equal(2, Object.FindObjectsOfType<Furniture>().Count(f => f.myDetails.id == "102"));
+        Assert.False(WebBridge.instance.waitPreload);
     }
 
     [Fact]
