@@ -225,6 +225,7 @@ public class WebBridge : MonoBehaviour
 
 	public bool HasSameModelOnPlacement(string goName, Vector3 pos)
 	{
+		productList.RemoveAll (prod => prod == null);
 		foreach(GameObject prod in productList)
 		{
 			// Instantiate appends "(Clone)", so both "Sofa" and "Sofa(Clone)" match an asset named

@@ -167,6 +167,8 @@ public class WebViewerTests
         Harness.WaitFor(() => Areas(11).SequenceEqual(new[] { "Bedroom", "Landing" }));
         Assert.Equal("/Data/Plans/LIST_301/PLSE_845/PLSE_845.reid2", LoadSaveManager.loadedPlanName);
         Assert.Equal(PlnOnly + ".reid2", LoadSaveManager.alternateREID);
+        // Its sofa comes back with it (the destroyed one is no duplicate).
+        Harness.WaitFor(() => Harness.Find<Furniture>() != null, 3);
     }
 
     [Fact]
