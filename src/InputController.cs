@@ -18,7 +18,7 @@ public class InputController : MonoBehaviour
     public int minFloor = 0;
     public int maxFloor = 19;
 
-    public UsageMode usageMode = UsageMode.navigating;
+    private UsageMode _usageMode = UsageMode.navigating;
     public ManipulationType manipulationType = ManipulationType.none;
     public event Action<UsageMode> OnSwitchUsageMode;
 
@@ -142,17 +142,26 @@ public class InputController : MonoBehaviour
     }
 
     /// <summary>
-    /// Sets the mode and raises OnSwitchUsageMode. Entering or leaving room or stair drawing
+    /// Setting the mode raises OnSwitchUsageMode. Entering or leaving room or stair drawing
     /// redraws the areas, which are drawn without colliders meanwhile (see DrawArea).
     /// </summary>
+    public UsageMode usageMode
+    {
+        get { return _usageMode; }
+        set
+        {
+            bool redraw = IsDrawing(value) != IsDrawing(_usageMode);
+            _usageMode = value;
+            if (redraw)
+                DrawAreas();
+            if (OnSwitchUsageMode != null)
+                OnSwitchUsageMode(value);
+        }
+    }
+
     public void SetUsageMode(UsageMode m)
     {
-        bool redraw = IsDrawing(m) != IsDrawing(usageMode);
         usageMode = m;
-        if (redraw)
-            DrawAreas();
-        if (OnSwitchUsageMode != null)
-            OnSwitchUsageMode(m);
     }
 
     public float GetSnapValue()

@@ -102,10 +102,12 @@ public class EditingTests
         Harness.Run("wait 0.6", "keydown DownArrow", "keyup DownArrow", "wait 0.6", "keydown DownArrow", "keyup DownArrow");
         Assert.Equal(y, sofa.transform.position.y, 3);
 
-        Harness.Run("keydown Escape", "keyup Escape");
+        Harness.Run("keydown Escape", "keyup Escape", "wait 0.1");
         Assert.Null(World.Selectable.selected);
         Assert.Equal(UsageMode.navigating, IC.usageMode);
         Assert.False(menu.open);
+        // UIManager heard of the change: no panel update left running on the deselected item.
+        Assert.DoesNotContain(PlayerHost.Log, l => l.Contains("Exception"));
 
         // copy and delete buttons act on the selected item
         DoubleClickOn(sofa.transform.position);
