@@ -32,6 +32,18 @@ public class Connector : MonoBehaviour {
         transform.localScale = new Vector3(.1f, .3f, .1f);
 	}
 
+    void Update() {
+        // Release ends the drag: back to navigating, snap to the grid, then redraw areas
+        // so the walls pick up the snapped position.
+        if (moving && Input.GetMouseButtonUp(0)) {
+            moving = false;
+            InputController.instance.usageMode = UsageMode.navigating;
+            transform.position = GridController.GridSnap(transform.position);
+            InputController.instance.audioSource.PlayOneShot(InputController.instance.digiSound);
+            InputController.instance.DrawAreas();
+        }
+    }
+
     void FixedUpdate() {
 
         if (InputController.instance.applicationMode == ApplicationMode.fullApp || InputController.instance.applicationMode == ApplicationMode.virtualShowroom) {
@@ -48,16 +60,6 @@ public class Connector : MonoBehaviour {
 
                 Vector3 newPosition = new Vector3(Input.mousePosition.x, Input.mousePosition.y, screenPoint.z);
                 Vector3 curPosition = Camera.main.ScreenToWorldPoint(newPosition) + offset;
-
-                // Release ends the drag: back to navigating, snap to the grid, then redraw areas
-                // so the walls pick up the snapped position.
-                if (Input.GetMouseButtonUp(0)) {
-                    moving = false;
-                    InputController.instance.usageMode = UsageMode.navigating;
-                    transform.position = GridController.GridSnap(transform.position);
-                    InputController.instance.audioSource.PlayOneShot(InputController.instance.digiSound);
-                    InputController.instance.DrawAreas();
-                }
             }
 
             if (markForDeath) {

@@ -143,6 +143,15 @@ public class EditingTests
         Drag(new Vector3(-0.03f, 0, 0.03f), new Vector3(-0.3f, 0, 0.2f), new Vector3(-0.53f, 0, 0.37f));
         Assert.Equal(UsageMode.navigating, IC.usageMode);
         Near(new Vector3(-0.5f, 0, 0.4f), corner.transform.position);
+        // Eleven frames a round: one release in six falls in a frame without a fixed step.
+        for (int i = 0; i < 6; i++)
+        {
+            Vector3 at = corner.transform.position + new Vector3(-0.03f, 0, 0.03f);
+            LookDown(at);
+            Drag(at, new Vector3(-0.53f, 0, 0.37f));
+            Assert.Equal(UsageMode.navigating, IC.usageMode);
+            Near(new Vector3(-0.5f, 0, 0.4f), corner.transform.position);
+        }
         AreaDef living = AreaNamed("Living Room");
 
         // Ctrl+click on the left wall (x = 0, z 0.. -4) inserts a corner there and splits the wall
