@@ -21,12 +21,11 @@ public class AutoScrollRect : MonoBehaviour, IBeginDragHandler {
     }
 
     void FixedUpdate () {
-        // Reversing at either end keeps the scroll moving between 0 and 1; both checks can fire in
-        // one step only if the content fits exactly.
-        if (scrollRect.normalizedPosition.x >= 1.0f) {
+        // Reversing at the end it moves towards keeps the scroll moving between 0 and 1.
+        if (scrollRect.normalizedPosition.x >= 1.0f && speed > 0) {
             speed*=-1;
         }
-        if (scrollRect.normalizedPosition.x <= 0.0f) {
+        if (scrollRect.normalizedPosition.x <= 0.0f && speed < 0) {
             speed*=-1;
         }
 

@@ -217,9 +217,9 @@ public class DisplayTests
         row.content = Harness.Go("GridLayout").GetComponent<RectTransform>();
         AutoScrollRect auto = list.AddComponent<AutoScrollRect>();
         auto.horizontal = true;
-        row.horizontalNormalizedPosition = 0.5f;
+        row.horizontalNormalizedPosition = 0;
         Harness.Wait(1f);
-        Assert.InRange(row.horizontalNormalizedPosition, 0.59f, 0.61f);
+        Assert.InRange(row.horizontalNormalizedPosition, 0.09f, 0.11f);
         row.horizontalNormalizedPosition = 0.95f;
         Harness.Wait(0.75f);
         Assert.InRange(row.horizontalNormalizedPosition, 0.965f, 0.985f);
