@@ -56,8 +56,6 @@ public class QualityControl : MonoBehaviour
 
             case 2: //Low
                 SetQualityLevel(0, false);
-                // Clearing autoQualityRunning makes a running monitor exit at its next check after
-                // the 5 s wait.
                 StopCoroutine("QualityMonitor");
                 autoQualityRunning = false;
                 warningObject.SetActive(false);
@@ -102,7 +100,7 @@ public class QualityControl : MonoBehaviour
         if (!autoQualityRunning && loader.Loaded)
         {
             UnityEngine.Debug.Log("QualityMonitor");
-            StartCoroutine(QualityMonitor());
+            StartCoroutine("QualityMonitor");
         }
         else if (!loader.Loaded)
         {
@@ -127,7 +125,7 @@ public class QualityControl : MonoBehaviour
         {
             // Several waits may be pending at once. The flag check ensures only one monitor is
             // started.
-            StartCoroutine(QualityMonitor());
+            StartCoroutine("QualityMonitor");
         }
     }
 

@@ -253,15 +253,20 @@ public class StandaloneTests
         s.resolutionDropdown.value = 3;
         Assert.Equal(1920, Screen.width);
         Assert.Equal(1080, Screen.height);
+        Harness.Wait(17);                   // the start-up monitor runs from 10 s
         s.qualityDropdown.value = 2;
         Assert.Equal(0, QualitySettings.GetQualityLevel());
         Assert.Equal(GraphicQualitySetting.Low, q.graphicSetting);
         // Auto: once loaded, the monitor runs and raises the level at 60 fps.
         Harness.WaitFor(() => q.loader.Loaded);
         s.qualityDropdown.value = 3;
+        float auto = Time.time;
         Assert.True(q.autoQualityRunning);
         Assert.True(q.warningObject.activeSelf);
         Harness.WaitFor(() => QualitySettings.GetQualityLevel() == 1, 6);
+        // Low stopped the start-up monitor, so it does not end this one about 8 s after Auto.
+        Harness.Wait(auto + 9 - Time.time);
+        Assert.True(q.autoQualityRunning && q.warningObject.activeSelf);
         s.qualityDropdown.value = 1;
         Assert.False(q.autoQualityRunning);
         Assert.Equal(1, QualitySettings.GetQualityLevel());
