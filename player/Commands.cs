@@ -39,6 +39,11 @@ public static class Commands
                     Input.SetAxis(rest.Substring(0, cut).Trim(), Number(rest.Substring(cut + 1)));
                     break;
                 case "overui": EventSystem.pointerOverUI = bool.Parse(p[1]); break;
+                case "enter": Pointer<IPointerEnterHandler>(Find(rest), (h, e) => h.OnPointerEnter(e)); break;
+                case "exit": Pointer<IPointerExitHandler>(Find(rest), (h, e) => h.OnPointerExit(e)); break;
+                case "down": Pointer<IPointerDownHandler>(Find(rest), (h, e) => h.OnPointerDown(e)); break;
+                case "up": Pointer<IPointerUpHandler>(Find(rest), (h, e) => h.OnPointerUp(e)); break;
+                case "drag": Pointer<IBeginDragHandler>(Find(rest), (h, e) => h.OnBeginDrag(e)); break;
                 case "click": Click(Find(rest)); break;
                 default: Send(Find(p[0]), p[1], p.Length > 2 ? p[2] : null); break;
             }
@@ -81,6 +86,21 @@ public static class Commands
             throw new ArgumentException(go.name + " has no Button or Toggle");
         foreach (IPointerClickHandler h in handlers)
             h.OnPointerClick(new PointerEventData(EventSystem.current));
+    }
+
+    /// <summary>
+    /// A pointer event at the pointer (enter, exit, down, up or begin drag), as the event system
+    /// hands it to the object's handlers of that interface.
+    /// </summary>
+    public static void Pointer<T>(GameObject go, Action<T, PointerEventData> handle) where T : IEventSystemHandler
+    {
+        T[] handlers = go.GetComponents<T>();
+        if (handlers.Length == 0)
+            throw new ArgumentException(go.name + " has no " + typeof(T).Name);
+        PointerEventData data = new PointerEventData(EventSystem.current);
+        data.position = Input.mousePosition;
+        foreach (T h in handlers)
+            handle(h, data);
     }
 
     /// <summary>

@@ -1,4 +1,4 @@
-// Does Unity's part for the three builds: build settings (scene 0 the intro, scene 1 the main scene), platform, page address.
+// Does Unity's part for the four builds: build settings (scene 0 the intro, scene 1 the main scene), platform, page address.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -44,7 +44,9 @@ public static class Player
             case "webViewer": Mode = ApplicationMode.webViewer; platform = RuntimePlatform.WebGLPlayer; break;
             case "standaloneViewer": Mode = ApplicationMode.standaloneViewer; platform = RuntimePlatform.WindowsPlayer; break;
             case "fullApp": Mode = ApplicationMode.fullApp; platform = RuntimePlatform.WindowsEditor; break;
-            default: throw new ArgumentException("unknown build '" + build + "': webViewer, standaloneViewer or fullApp");
+            // The standalone viewer's scene with AutoLoadPropertyTest in place of ArgumentReceiver.
+            case "autoLoad": Mode = ApplicationMode.standaloneViewer; platform = RuntimePlatform.WindowsPlayer; break;
+            default: throw new ArgumentException("unknown build '" + build + "': webViewer, standaloneViewer, fullApp or autoLoad");
         }
         Build = build;
         PlayerHost.Reset();
@@ -53,6 +55,8 @@ public static class Player
         // Relative addresses resolve against the page, or a desktop player's working folder.
         PlayerHost.AbsoluteURL = Mode == ApplicationMode.webViewer ? Server.TrimEnd('/') + PagePath
             : new Uri(Directory.GetCurrentDirectory().TrimEnd('/') + "/").AbsoluteUri;
+        // Each player keeps its own persistent data, in a folder beside its working folder.
+        PlayerHost.PersistentDataPath = Directory.GetCurrentDirectory().TrimEnd('/') + "_persistentData";
         ExternalCalls.Clear();
         PlayerHost.LogHandler = Print;
         // Only the WebGL build has a page to call; elsewhere ExternalCall does nothing.

@@ -8,7 +8,7 @@ public static class Program
     {
         if (args.Length == 0)
         {
-            Console.Error.WriteLine("usage: Player webViewer|standaloneViewer|fullApp [arguments]   (commands on standard input)");
+            Console.Error.WriteLine("usage: Player webViewer|standaloneViewer|fullApp|autoLoad [arguments]   (commands on standard input)");
             return 2;
         }
         // A desktop player reads its data beside it: PLAYER_DIR sets the working folder.

@@ -94,57 +94,51 @@ public class DisplayTests
     {
         Harness.Start("webViewer");
         Harness.Run(Plan845);
-        // The sofa as its bundle would bring it: an Animation with "Take 001", there before its Start.
-        Harness.WaitFor(() => Harness.Find<Furniture>() != null, 20);
-        Furniture sofa = Harness.Find<Furniture>();
-        Animation sofaAnim = Clip(sofa.gameObject);
         Harness.WaitFor(() => LoadSaveManager.planLoaded, 20);
         Harness.Wait(1);
-        AnimationState take = sofaAnim["Take 001"];
-        Assert.False(sofaAnim.isPlaying);
-        sofa.PlayAnimation();
-        Assert.True(take.enabled);
-        Assert.Equal(1f, take.speed);
-        Assert.Equal(0f, take.time);
-        Harness.Wait(0.5f);
-        Assert.InRange(take.time, 0.4f, 0.6f);
-        sofa.PlayAnimation();
-        Assert.Equal(-1f, take.speed);
-        Assert.Equal(1f, take.time);
-        Harness.Wait(0.5f);
-        Assert.InRange(take.time, 0.4f, 0.6f);
 
         // A door leaf swings open on a click and closed on the next; its frame's collider is off
         // as MoveableOpening turns it off for the first-person view, else the frame takes the click.
         DoorController leaf = Harness.Go("French Door").GetComponentInChildren<DoorController>();
         leaf.transform.parent.GetComponent<BoxCollider>().enabled = false;
-        Animation doorAnim = Clip(leaf.gameObject);
-        DoorOpenClose door = leaf.gameObject.AddComponent<DoorOpenClose>();
-        Harness.Wait(0.1f);
         Vector3 at = Camera.main.WorldToScreenPoint(leaf.transform.position);
         Harness.ClickAt(at);
-        Harness.Wait(0.5f);
-        Assert.True(door.open);
-        Assert.True(doorAnim.isPlaying);
-        Assert.Equal(1f, doorAnim["Take 001"].speed);
-        Assert.InRange(doorAnim["Take 001"].time, 0.4f, 0.6f);
-        Harness.Wait(2.5f);
+        Harness.Wait(3);
         Assert.InRange(leaf.transform.localEulerAngles.y, 85f, 90.01f);
-        Assert.False(doorAnim.isPlaying);
         Harness.ClickAt(at);
-        Harness.Wait(0.5f);
-        Assert.False(door.open);
-        Assert.Equal(-1f, doorAnim["Take 001"].speed);
-        Assert.InRange(doorAnim["Take 001"].time, 0.4f, 0.6f);
-        Harness.Wait(2.5f);
+        Harness.Wait(3);
         Assert.InRange(Mathf.DeltaAngle(0, leaf.transform.localEulerAngles.y), -0.01f, 5f);
-    }
 
-    static Animation Clip(GameObject go)
-    {
-        Animation anim = go.AddComponent<Animation>();
-        anim.AddClip(new AnimationClip { name = "Take 001", length = 1f }, "Take 001");
-        return anim;
+        // The sample cabinet door placed by the page: its bundle brings the clip "Take 001" (1 s)
+        // and DoorOpenClose. The dropping click lands on the model, so it opens the door; a click
+        // closes it, the next opens it.
+        Harness.Run("WebBridge PlaceProduct {\"URL\":\"https://app.viewer.example/Data/Products/PROD_104/PRVA_S_1006.unity3d\",\"ProdID\":\"104\",\"ProdType\":0}");
+        Harness.WaitFor(() => InputController.instance.usageMode == UsageMode.placingModel);
+        GameObject cabinet = InputController.instance.selectedModel;
+        Harness.ClickOn(new Vector3(1, 0, -1));
+        DoorOpenClose door = cabinet.GetComponent<DoorOpenClose>();
+        AnimationState take = cabinet.GetComponent<Animation>()["Take 001"];
+        Harness.Wait(1.1f);
+        Assert.True(door.open);
+        at = Commands.ScreenPoint(cabinet);
+        for (int i = 0; i < 2; i++)
+        {
+            Harness.ClickAt(at);
+            Harness.Wait(0.5f);
+            Assert.Equal(i == 1, door.open);
+            Assert.Equal(i == 1 ? 1f : -1f, take.speed);
+            Assert.InRange(take.time, 0.4f, 0.6f);
+            Harness.Wait(0.6f);
+            Assert.False(take.enabled);
+        }
+
+        // PlayAnimation plays it forward from the start, then back from the end.
+        Harness.Run(cabinet.name + " PlayAnimation", "wait 0.3");
+        Assert.Equal(1f, take.speed);
+        Assert.InRange(take.time, 0.3f, 0.34f);
+        Harness.Run("wait 1", cabinet.name + " PlayAnimation", "wait 0.3");
+        Assert.Equal(-1f, take.speed);
+        Assert.InRange(take.time, 0.66f, 0.7f);
     }
 
     [Fact]
@@ -186,15 +180,13 @@ public class DisplayTests
         Assert.False(tip.IsActive);
 
         // Icon hover: the label shows and the icon fades to 15% over 0.35 s; leaving reverses both.
-        ToolTipTrigger trigger = ui.feetButton.gameObject.AddComponent<ToolTipTrigger>();
-        trigger.iconImage = ui.feetButton.image;
-        trigger.iconText = ui.feetButton.GetComponentInChildren<Text>();
-        trigger.OnPointerEnter(new UnityEngine.EventSystems.PointerEventData(UnityEngine.EventSystems.EventSystem.current));
-        Harness.Wait(0.4f);
+        ToolTipTrigger trigger = ui.feetButton.GetComponent<ToolTipTrigger>();
+        Assert.False(trigger.iconText.enabled);
+        Harness.Run("point feetButton", "enter feetButton", "wait 0.4");
         Assert.True(trigger.iconText.enabled);
+        Assert.Equal("feetButton", trigger.iconText.text);
         Assert.Equal(0.15f, trigger.iconImage.canvasRenderer.GetAlpha(), 3);
-        trigger.OnPointerExit(null);
-        Harness.Wait(0.4f);
+        Harness.Run("exit feetButton", "wait 0.4");
         Assert.False(trigger.iconText.enabled);
         Assert.Equal(1f, trigger.iconImage.canvasRenderer.GetAlpha(), 3);
 
@@ -223,20 +215,18 @@ public class DisplayTests
         row.horizontalNormalizedPosition = 0.95f;
         Harness.Wait(0.75f);
         Assert.InRange(row.horizontalNormalizedPosition, 0.965f, 0.985f);
-        auto.OnBeginDrag(null);
+        Harness.Run("drag ItemDatabase");
         float stopped = row.horizontalNormalizedPosition;
         Harness.Wait(0.5f);
         Assert.Equal(stopped, row.horizontalNormalizedPosition);
 
         // Button press shrinks the button to 0.8 over 0.7 s; release brings it back.
         ButtonPressEffects press = ui.meterButton.gameObject.AddComponent<ButtonPressEffects>();
-        press.OnPointerDown(null);
-        Harness.Wait(0.35f);
+        Harness.Run("down meterButton", "wait 0.33");
         Assert.InRange(press.transform.localScale.x, 0.88f, 0.92f);
         Harness.Wait(0.4f);
         Assert.Equal(new Vector3(0.8f, 0.8f, 0.8f), press.transform.localScale);
-        press.OnPointerUp(null);
-        Harness.Wait(0.75f);
+        Harness.Run("up meterButton", "wait 0.75");
         Assert.Equal(Vector3.one, press.transform.localScale);
 
         // Screen fader: black in at 2 per second, then clear again.
@@ -252,12 +242,12 @@ public class DisplayTests
         Harness.Wait(0.6f);
         Assert.Equal(0f, black.color.a);
 
-        // Billboard faces the main camera.
-        GameObject board = Harness.Go("DisplayFPS");
-        board.transform.position = new Vector3(3, 0, 4);
-        board.AddComponent<LookAtMainCamera>();
+        // Billboards face the main camera: a loaded plan's photo marker.
+        Harness.Run("WebBridge InitProperty {\"PlanFile\":\"" + Harness.Listing(301, 845, "pln") + "\",\"ReidFile\":\"" + Harness.Listing(301, 845, "reid2") + "\"}");
+        Harness.WaitFor(() => Harness.Go("Marker") != null, 20);
+        Transform board = Harness.Go("Marker").transform;
         Harness.Wait(0.1f);
-        Assert.InRange(Vector3.Angle(board.transform.forward, Camera.main.transform.position - board.transform.position), 0f, 0.5f);
+        Assert.InRange(Vector3.Angle(board.forward, Camera.main.transform.position - board.position), 0f, 0.5f);
 
         // ZFighter shifts material i by i, and the next call shifts it back.
         ZFighter z = Harness.Find<ZFighter>();

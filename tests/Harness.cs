@@ -14,6 +14,17 @@ public static class Harness
     public static ListingServer Server;
     public static string Data = Path.Combine(AppContext.BaseDirectory, "data");
     public static string PlayerDir = Path.Combine(Data, "viewer", "bin");
+    /// <summary>
+    /// The player's settings file, in its persistent folder beside the working folder.
+    /// </summary>
+    public static string Settings = Path.Combine(PlayerDir + "_persistentData", "Settings.cfg");
+
+    // The run starts from no saved settings.
+    static Harness()
+    {
+        Directory.CreateDirectory(Path.GetDirectoryName(Settings));
+        File.Delete(Settings);
+    }
 
     /// <summary>
     /// The listing server stand-in on a free loopback port, http_proxy pointed at it before the

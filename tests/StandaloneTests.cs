@@ -77,10 +77,10 @@ public class StandaloneTests
     [Fact]
     public void J10_AutoLoadPropertyTest_LoadsItsListingFromItsDomain()
     {
-        Harness.Start("standaloneViewer");
-        // The scene holding it: the component on an object, its LoadSaveManager wired.
-        AutoLoadPropertyTest auto = new GameObject("AutoLoadPropertyTest").AddComponent<AutoLoadPropertyTest>();
-        auto.lsm = Harness.Find<LoadSaveManager>();
+        // The autoLoad build: its scene holds AutoLoadPropertyTest in place of ArgumentReceiver.
+        Harness.Start("autoLoad");
+        Assert.Same(Harness.Find<LoadSaveManager>(), Harness.Find<AutoLoadPropertyTest>().lsm);
+        Assert.Null(Harness.Find<ArgumentReceiver>());
         Harness.WaitFor(() => LoadSaveManager.planLoaded, 5);
         Harness.Wait(1);
         // Its reid2 answers 404, so the PLN is fetched from the same domain and converted.
@@ -111,6 +111,12 @@ public class StandaloneTests
         Assert.Equal("http://welvonia.com/_data/Data/Products/PROD_101/PRVA_S_1001.unity3d", cm.variations[0].assetBundlePath);
         Assert.NotNull(cm.suppliers[1].texture);
         Assert.Equal(new[] { "Seating", "Tables" }, Row("Categories"));
+        // A navigation button shrinks while pressed and comes back on release.
+        Transform nav = Harness.Go("SuppliersButton").transform;
+        Harness.Run("point SuppliersButton", "down SuppliersButton", "wait 0.75");
+        Assert.Equal(Vector3.one * 0.8f, nav.localScale);
+        Harness.Run("up SuppliersButton", "wait 0.75");
+        Assert.Equal(Vector3.one, nav.localScale);
         Harness.Run("click SuppliersButton");
         Assert.Equal(new[] { "North Furniture", "Oak and Co" }, Row("Suppliers"));
         Assert.Null(Harness.Go("Categories"));
@@ -227,21 +233,12 @@ public class StandaloneTests
         Harness.WaitFor(() => walker.position == stairs.position, 10);
     }
 
-    /// <summary>
-    /// An empty folder as Application.persistentDataPath (it stays for the tests after).
-    /// </summary>
-    internal static string FreshDataPath()
-    {
-        string dir = Path.Combine(Path.GetTempPath(), "t2-data-" + Guid.NewGuid().ToString("N"));
-        Directory.CreateDirectory(dir);
-        PlayerHost.PersistentDataPath = dir;
-        return dir;
-    }
-
     [Fact]
     public void J14_Settings_ApplyAtOnceSaveRestartCancel()
     {
-        string file = Path.Combine(FreshDataPath(), "Settings.cfg");
+        // The player's own settings file, beside its working folder; none at the start.
+        string file = Harness.Settings;
+        Assert.False(File.Exists(file));
         StartViewer();
         SettingsManager s = Harness.Find<SettingsManager>();
         QualityControl q = Harness.Find<QualityControl>();
@@ -286,6 +283,6 @@ public class StandaloneTests
         Assert.Equal(new object[] { 1920, 1080, full }, new object[] { Screen.width, Screen.height, Screen.fullScreen });
         Assert.Equal(1, QualitySettings.GetQualityLevel());
         Assert.Equal(GraphicQualitySetting.Medium, Harness.Find<QualityControl>().graphicSetting);
-        FreshDataPath();
+        File.Delete(file);
     }
 }

@@ -87,7 +87,7 @@ public class ViewerRuleTests
     public void QualityControl_Monitor_RaisesAt30LowersAt20HoldsBetween_ThreePasses()
     {
         // Saved Medium (level 1): nothing automatic starts.
-        File.WriteAllText(Path.Combine(StandaloneTests.FreshDataPath(), "Settings.cfg"), "{\"isFullscreen\":false,\"resolutionIndex\":1,\"quality\":1}");
+        File.WriteAllText(Harness.Settings, "{\"isFullscreen\":false,\"resolutionIndex\":1,\"quality\":1}");
         float frame = PlayerHost.DeltaTime;
         try
         {
@@ -127,7 +127,7 @@ public class ViewerRuleTests
         finally
         {
             PlayerHost.DeltaTime = frame;
-            StandaloneTests.FreshDataPath();
+            File.Delete(Harness.Settings);
         }
     }
 }

@@ -165,11 +165,13 @@ namespace UnityEngine
         public float progress { get { return 1f; } }
     }
 
-    // A text bundle: one asset a line, "GameObject <name>" or "Material <name>". Loaded assets are blank placeholders.
+    // A text bundle: one asset a line, "GameObject <name>" or "Material <name>". Loaded assets are blank placeholders;
+    // a GameObject line may go on with "; Animation <clip name> <length>" and "; <script class>" parts, components its prefab carries.
     public class AssetBundle : Object
     {
         readonly List<string> m_Types = new List<string>();
         readonly List<string> m_Names = new List<string>();
+        readonly List<string[]> m_Parts = new List<string[]>();
         readonly Dictionary<int, Object> m_Loaded = new Dictionary<int, Object>();
         bool m_Unloaded;
 
@@ -178,21 +180,30 @@ namespace UnityEngine
         internal static AssetBundle Parse(string text, string url)
         {
             List<string> types = new List<string>(), names = new List<string>();
+            List<string[]> parts = new List<string[]>();
             foreach (string raw in text.Split('\n'))
             {
                 string line = raw.Trim();
                 if (line.Length == 0) continue;
                 int sp = line.IndexOf(' ');
                 string kind = sp > 0 ? line.Substring(0, sp) : line;
-                string assetName = sp > 0 ? line.Substring(sp + 1).Trim() : "";
+                string[] rest = (sp > 0 ? line.Substring(sp + 1) : "").Split(';');
+                string assetName = rest[0].Trim();
                 if ((kind != "GameObject" && kind != "Material") || assetName.Length == 0) return null;
+                for (int i = 1; i < rest.Length; i++)
+                {
+                    rest[i] = rest[i].Trim();
+                    if (kind != "GameObject" || Clip(rest[i]) == null && ScriptType(rest[i]) == null) return null;
+                }
                 types.Add(kind);
                 names.Add(assetName);
+                parts.Add(rest);
             }
             if (names.Count == 0) return null;
             AssetBundle bundle = new AssetBundle();
             bundle.m_Types.AddRange(types);
             bundle.m_Names.AddRange(names);
+            bundle.m_Parts.AddRange(parts);
             bundle.name = url != null ? Path.GetFileName(url) : "";
             return bundle;
         }
@@ -221,7 +232,7 @@ namespace UnityEngine
                 Object asset;
                 if (!m_Loaded.TryGetValue(i, out asset) || asset == null)
                 {
-                    asset = kind == typeof(GameObject) ? (Object)MakeGameObject(m_Names[i]) : MakeMaterial(m_Names[i]);
+                    asset = kind == typeof(GameObject) ? (Object)MakeGameObject(m_Names[i], m_Parts[i]) : MakeMaterial(m_Names[i]);
                     m_Loaded[i] = asset;
                 }
                 return asset;
@@ -254,8 +265,8 @@ namespace UnityEngine
             m_Unloaded = true;
         }
 
-        // A prefab placeholder: an asset object, out of the scene until instantiated.
-        static GameObject MakeGameObject(string assetName)
+        // A prefab placeholder: an asset object, out of the scene until instantiated, with the line's clip and scripts.
+        static GameObject MakeGameObject(string assetName, string[] parts)
         {
             GameObject go = PlayerHost.NewAsset(assetName);
             go.AddComponent<Rigidbody>();
@@ -264,7 +275,35 @@ namespace UnityEngine
             Material mat = new Material(Shader.Find("Standard"));
             mat.name = assetName;
             go.AddComponent<MeshRenderer>().sharedMaterial = mat;
+            for (int i = 1; i < parts.Length; i++)
+            {
+                AnimationClip clip = Clip(parts[i]);
+                if (clip == null)
+                    go.AddComponent(ScriptType(parts[i]));
+                else
+                    (go.GetComponent<Animation>() ?? go.AddComponent<Animation>()).AddClip(clip, clip.name);
+            }
             return go;
+        }
+
+        // "Animation <clip name> <length>" as a clip, else null.
+        static AnimationClip Clip(string part)
+        {
+            int cut = part.LastIndexOf(' ');
+            float length;
+            if (!part.StartsWith("Animation ") || cut <= 10 || !float.TryParse(part.Substring(cut + 1), System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out length)) return null;
+            return new AnimationClip { name = part.Substring(10, cut - 10).Trim(), length = length };
+        }
+
+        // A component class of the loaded scripts, by name.
+        static Type ScriptType(string name)
+        {
+            foreach (System.Reflection.Assembly a in AppDomain.CurrentDomain.GetAssemblies())
+            {
+                Type t = a.GetType(name);
+                if (t != null && typeof(Component).IsAssignableFrom(t)) return t;
+            }
+            return null;
         }
 
         static Material MakeMaterial(string assetName)
