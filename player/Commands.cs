@@ -12,7 +12,7 @@ public static class Commands
     /// <summary>
     /// Runs one line: `wait s`, `dump [object]`, `mouse x y`, `point object`, `press [0|1]`,
     /// `release [0|1]`, `keydown key`, `keyup key`, `axis name value`, `overui true|false`,
-    /// `click object`, or `object method [argument]` (SendMessage, as the page sends it).
+    /// `click object`, `type object text`, or `object method [argument]` (SendMessage, as the page sends it).
     /// Every line but wait and dump is followed by one frame, so its edge is seen.
     /// </summary>
     public static void Run(string line)
@@ -40,6 +40,7 @@ public static class Commands
                     break;
                 case "overui": EventSystem.pointerOverUI = bool.Parse(p[1]); break;
                 case "click": Click(Find(rest)); break;
+                case "type": Type(Find(p[1]), p.Length > 2 ? p[2] : ""); break;
                 default: Send(Find(p[0]), p[1], p.Length > 2 ? p[2] : null); break;
             }
         }
@@ -81,6 +82,19 @@ public static class Commands
             throw new ArgumentException(go.name + " has no Button or Toggle");
         foreach (IPointerClickHandler h in handlers)
             h.OnPointerClick(new PointerEventData(EventSystem.current));
+    }
+
+    /// <summary>
+    /// Typing into that object's InputField: its text set, then its end-edit event raised, as when
+    /// the user leaves the field.
+    /// </summary>
+    public static void Type(GameObject go, string text)
+    {
+        InputField f = go.GetComponent<InputField>();
+        if (f == null)
+            throw new ArgumentException(go.name + " has no InputField");
+        f.text = text;
+        f.onEndEdit.Invoke(f.text);
     }
 
     /// <summary>

@@ -122,6 +122,7 @@ public class InputController : MonoBehaviour
         for (int i = 0; i < all.Length; i++)
             all[i] = (doorTypes != null && i < doorTypes.Length && doorTypes[i] != null) ? doorTypes[i] : new WallOpening();
         doorTypes = all;
+        OnSwitchUsageMode += m => ShowWallDrawPanel(IsDrawing(m));
     }
 
     void Play(AudioClip clip)
@@ -452,6 +453,54 @@ public class InputController : MonoBehaviour
 
     // ---- Drawing rooms and stairs ----
 
+    /// <summary>
+    /// The typed distance and angle panel shows while a room or stairs is drawn (it follows every
+    /// mode switch); when hidden its fields are emptied, so the next shape starts without a typed
+    /// distance.
+    /// </summary>
+    void ShowWallDrawPanel(bool show)
+    {
+        UIManager ui = UIManager.instance;
+        if (ui == null || ui.wallDrawPanel == null)
+            return;
+        ui.wallDrawPanel.SetActive(show);
+        if (show)
+            return;
+        ui.wallLengthText.text = ui.wallAngleText.text = "";
+        SetInputtedDistance("");
+        SetInputtedAngle("");
+    }
+
+    /// <summary>
+    /// The panel's length field; an empty or unreadable entry gives 0, no typed distance.
+    /// </summary>
+    public void SetInputtedDistance(string s)
+    {
+        if (!float.TryParse(s, out inputtedDistance))
+            inputtedDistance = 0;
+    }
+
+    /// <summary>
+    /// The panel's angle field in degrees; an empty or unreadable entry gives 999, toward the pointer.
+    /// </summary>
+    public void SetInputtedAngle(string s)
+    {
+        if (!float.TryParse(s, out inputtedAngle))
+            inputtedAngle = 999;
+    }
+
+    /// <summary>
+    /// The stair panel's corner buttons: 0 left start, 1 left end, 2 right end, 3 right start. The
+    /// next corner clicked becomes that corner of the selected stairs (see Connector).
+    /// </summary>
+    public void ChooseStairCorner(int corner)
+    {
+        if (selectedArea == null || !selectedArea.isStairs)
+            return;
+        stairCornerChoosing = corner;
+        SetUsageMode(UsageMode.chooseStairCorner);
+    }
+
     public void EnterWallMode(GameObject c)
     {
         StartArea(c, false);
@@ -734,7 +783,7 @@ public class InputController : MonoBehaviour
 
     /// <summary>
     /// Rebuilds every area's walls, openings, floor, ceiling, stairs and label under a fresh
-    /// areaHolderGO in its floor's holder.
+    /// areaHolderGO in its floor's holder, then the floor and area buttons.
     /// </summary>
     public void DrawAreas()
     {
@@ -756,6 +805,53 @@ public class InputController : MonoBehaviour
                 DrawArea(a, floors[f]);
             }
         }
+        MakeNavButtons();
+    }
+
+    /// <summary>
+    /// The floor and area buttons under the UI's panel, made again: one per floor that holds areas
+    /// (labelled with its number, floor 10 being 1), then one per area of it, with the area's path
+    /// node; the ones made before are removed.
+    /// </summary>
+    void MakeNavButtons()
+    {
+        UIManager ui = UIManager.instance;
+        if (ui == null || ui.panelForFloorAndAreaTagHolder == null || ui.floorTagHolder == null || ui.areaTagHolder == null)
+            return;
+        Transform panel = ui.panelForFloorAndAreaTagHolder.transform;
+        for (int i = 0; i < panel.childCount; i++)
+        {
+            GameObject old = panel.GetChild(i).gameObject;
+            if (old.GetComponent<FloorTagHolderHelper>() != null || old.GetComponent<AreaTagHolderHelper>() != null)
+                Destroy(old);
+        }
+        int child = 0;
+        for (int f = 0; f < floors.Count; f++)
+        {
+            if (floors[f].floorAreas.Count == 0)
+                continue;
+            FloorTagHolderHelper fb = NavButton(ui.floorTagHolder, panel, (f - 9).ToString()).GetComponent<FloorTagHolderHelper>();
+            fb.floorIndex = f;
+            fb.floorChildIndex = child++;
+            PathNode[] nodes = floors[f].floorHolderGO.GetComponentsInChildren<PathNode>(true);
+            foreach (AreaDef a in floors[f].floorAreas)
+            {
+                AreaNavButton ab = NavButton(ui.areaTagHolder, panel, a.name).GetComponent<AreaNavButton>();
+                ab.areaToNavigateTo = a;
+                ab.areaChildIndex = child++;
+                ab.pathNode = Array.Find(nodes, n => n.type == PathNode.Type.Area && n.name == a.name);
+            }
+        }
+    }
+
+    static GameObject NavButton(GameObject prefab, Transform panel, string label)
+    {
+        GameObject b = (GameObject)Instantiate(prefab, panel);
+        b.name = prefab.name + " " + label;
+        UnityEngine.UI.Text t = b.GetComponentInChildren<UnityEngine.UI.Text>();
+        if (t != null)
+            t.text = label;
+        return b;
     }
 
     void DrawArea(AreaDef a, FloorDef fd)

@@ -88,9 +88,38 @@ public class maxCamera : MonoBehaviour
             if (value)
                 StartFirstPerson();
 
+            // Openings are built for the view too (hidden and unclickable in first person, so the
+            // door leaves inside take the clicks).
+            if (InputController.instance != null)
+                InputController.instance.DrawAreas();
+
             if (OnFirstPersonEvent != null)
                 OnFirstPersonEvent(value);
         }
+    }
+
+    /// <summary>
+    /// The view buttons: top-down, free rotate, and free rotate in the doll-house look.
+    /// </summary>
+    public void SetTopDownView()
+    {
+        SetView(ViewState.topDownOrtho, false);
+    }
+
+    public void SetFreeRotateView()
+    {
+        SetView(ViewState.freeRotate, false);
+    }
+
+    public void SetDollHouseView()
+    {
+        SetView(ViewState.freeRotate, true);
+    }
+
+    private void SetView(ViewState v, bool dollHouse)
+    {
+        lastViewWasDollHouse = dollHouse;
+        viewState = v;
     }
 
     void Awake()

@@ -114,10 +114,13 @@ public class DisplayTests
         Harness.Wait(0.5f);
         Assert.InRange(take.time, 0.4f, 0.6f);
 
-        // A door leaf swings open on a click and closed on the next; its frame's collider is off
-        // as MoveableOpening turns it off for the first-person view, else the frame takes the click.
-        DoorController leaf = Harness.Go("French Door").GetComponentInChildren<DoorController>();
-        leaf.transform.parent.GetComponent<BoxCollider>().enabled = false;
+        // In first person (the walkthrough button) door frames take no clicks, so a click swings a
+        // leaf open and the next closes it: the tour ends in the kitchen, a drag turns to the door.
+        PathFinder walker = Harness.Find<PathFinder>();
+        Harness.Run("click WalkthroughButton");
+        Harness.WaitFor(() => walker.transform.position == Harness.Go("Kitchen").transform.position && !walker.pathing, 30);
+        Harness.Run("mouse 5 5", "press", "axis Mouse X 45", "axis Mouse X 0", "release");
+        DoorController leaf = Harness.Go("Double Door").GetComponentInChildren<DoorController>();
         Animation doorAnim = Clip(leaf.gameObject);
         DoorOpenClose door = leaf.gameObject.AddComponent<DoorOpenClose>();
         Harness.Wait(0.1f);

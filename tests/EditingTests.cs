@@ -159,11 +159,10 @@ public class EditingTests
         LookDown(new Vector3(9.23f, 0, -4.03f));
         GameObject oldStair = stairs.areaHolderGO.GetComponentInChildren<Stairs>().gameObject;
         IC.selectedArea = stairs;
-        IC.stairCornerChoosing = 0;
-        Harness.Run("InputController SetUsageMode chooseStairCorner");
+        Harness.Run("InputController ChooseStairCorner 3");                // right start
         Harness.ClickOn(new Vector3(9.23f, 0, -4.03f));
-        Assert.Same(CornerAt(9.2f, -4).gameObject, stairs.leftStairStartConnector);
-        Assert.Equal(new Vector2(9.2f, -4), stairs.leftPoints[0]);
+        Assert.Same(CornerAt(9.2f, -4).gameObject, stairs.rightStairStartConnector);
+        Assert.Equal(new Vector2(9.2f, -4), stairs.rightPoints[0]);
         Assert.Equal(UsageMode.navigating, IC.usageMode);
         Assert.True(oldStair == null);
         Assert.NotNull(stairs.areaHolderGO.GetComponentInChildren<Stairs>());
@@ -180,16 +179,17 @@ public class EditingTests
         Assert.Equal(UsageMode.drawWall, IC.usageMode);
         AreaDef room = IC.selectedArea;
         Harness.ClickOn(new Vector3(0.02f, 0, 0.02f));                   // the living room's corner
-        IC.inputtedDistance = 2;                                         // 2 m at 90 degrees: toward -z
-        IC.inputtedAngle = 90;
+        Harness.Run("type wallLengthText 2", "type wallAngleText 90");   // 2 m at 90 degrees: toward -z
         Harness.ClickOn(new Vector3(-1.5f, 0, -0.7f));
-        IC.inputtedDistance = 0;
-        Harness.ClickOn(new Vector3(-2.98f, 0, -1.97f));
+        Harness.Run("type wallLengthText 3", "type wallAngleText ?");    // 3 m, unreadable angle: toward the pointer
+        Harness.ClickOn(new Vector3(-2.5f, 0, -2));
         Assert.Equal(3, room.walls.Count);
         Assert.Same(CornerAt(0, 0).gameObject, room.walls[0].connectorB);
         Near(new Vector3(0, 0, -2), room.walls[1].connectorB.transform.position);
+        Assert.Equal(-3f, room.walls[2].connectorB.transform.position.x, 3);
         Harness.ClickOn(new Vector3(-3, 0, 0));                           // the first corner closes it
         Assert.Equal(UsageMode.navigating, IC.usageMode);
+        Assert.False(UIManager.instance.wallDrawPanel.activeSelf);
         Assert.Equal(4, room.walls.Count);
         Assert.Same(room.walls[0].connectorA, room.walls[3].connectorB);
         Assert.Equal(areas + 1, IC.floors[10].floorAreas.Count);
@@ -311,24 +311,27 @@ public class EditingTests
     public void J22_FloorAndAreaButtons_ShowAndCentre()
     {
         StartPlan();
-        UIManager ui = UIManager.instance;
-        Transform panel = ui.panelForFloorAndAreaTagHolder.transform;
-        GameObject floorButton = Object.Instantiate(ui.floorTagHolder, panel);
-        floorButton.GetComponent<FloorTagHolderHelper>().floorIndex = 11;
-        GameObject areaButton = Object.Instantiate(ui.areaTagHolder, panel);
-        areaButton.GetComponent<AreaNavButton>().areaToNavigateTo = AreaNamed("Kitchen");
-        Harness.Wait(0.1f);
+        // made when the areas are drawn: a button per floor with areas, then one per area of it
+        Transform panel = UIManager.instance.panelForFloorAndAreaTagHolder.transform;
+        Assert.Equal(new[] { "1", "Living Room", "Kitchen", "Stairs", "2", "Bedroom", "Landing" },
+            Enumerable.Range(0, panel.childCount).Select(i => panel.GetChild(i).GetComponentInChildren<Text>().text));
 
-        Commands.Click(floorButton);
+        Harness.Run("click FloorTag 2");
         Assert.Equal(11, IC.currentFloor);
         Assert.True(IC.floors[11].floorHolderGO.activeSelf);
         Assert.Equal(2.8f, maxCamera.mcam.target.position.y, 3);
         Assert.Equal(IC.floors[11].floorCenter.x, maxCamera.mcam.target.position.x, 3);
 
-        Commands.Click(areaButton);
+        Harness.Run("click AreaTag Kitchen");
         Assert.Equal(10, IC.currentFloor);
         Assert.False(IC.floors[11].floorHolderGO.activeSelf);
         Near(new Vector3(6.5f, 0, -2), maxCamera.mcam.target.position);
+
+        // a removed room loses its button
+        LookDown(new Vector3(7, 0, -1));
+        Harness.Run(At(new Vector3(7, 0, -1)), "keydown Delete", "keyup Delete");
+        Assert.Null(Harness.Go("AreaTag Kitchen"));
+        Assert.Equal(6, panel.childCount);
     }
 
     [Fact]
@@ -352,8 +355,7 @@ public class EditingTests
         Assert.Equal(cam.currentDistance, Vector3.Distance(cam.transform.position, cam.target.position), 2);
 
         y = cam.yDeg;
-        cam.viewState = ViewState.topDownOrtho;
-        Harness.Wait(0.1f);
+        Harness.Run("click topDownButton", "wait 0.1");
         Assert.Equal(90f, cam.yDeg);
         Assert.False(ui.right2DButton.activeSelf);
         Assert.True(ui.right3DTopDownButton.activeSelf);
@@ -361,20 +363,31 @@ public class EditingTests
         Assert.Equal(Color.black, side.material.color);
         Assert.Equal(0.01f, CornerAt(0, 0).transform.localScale.y, 4);
         Assert.Equal("Unlit/Color", Harness.Go("French Door").transform.GetChild(0).GetComponent<Renderer>().material.shader.name);
-        cam.viewState = ViewState.freeRotate;
-        Harness.Wait(0.1f);
+        Harness.Run("click right3DTopDownButton", "wait 0.1");
         Assert.True(ui.right2DButton.activeSelf);
         Assert.Equal(y, cam.yDeg, 3);
         side = Object.FindObjectsOfType<Wall>().First().transform.GetChild(0).GetComponent<Renderer>();
         Assert.Equal(Color.white, side.material.color);
         Assert.Equal(0.3f, CornerAt(0, 0).transform.localScale.y, 4);
 
-        // first person: the walker turns with a left drag and the camera looks through it
-        cam.isFirstPerson = true;
+        // doll-house look: exterior walls sink while the view is lower than the ceiling angle
+        Harness.Run("click rightDollHouseButton", "press", "axis Mouse Y 6", "axis Mouse Y 0", "release", "wait 1");
+        Assert.True(cam.lastViewWasDollHouse);
+        Assert.True(Object.FindObjectsOfType<Wall>().First(w => w.wallDef.isExterior).transform.localScale.y < 0.1f);
+        Harness.Run("click right3DButton");
+        Assert.False(cam.lastViewWasDollHouse);
+
+        // first person (the walkthrough button, after its tour): the walker turns with a left
+        // drag and the camera looks through it; the right-side button leaves it
+        Harness.Run("click WalkthroughButton");
+        Assert.True(cam.isFirstPerson);
         Transform walker = Harness.Go("PathFinder").transform;
+        Harness.WaitFor(() => !walker.GetComponent<PathFinder>().pathing, 30);
         float yaw = walker.eulerAngles.y;
         Harness.Run("press", "axis Mouse X 3", "axis Mouse X 0", "release");
         Assert.NotEqual(yaw, walker.eulerAngles.y, 1);
         Assert.Equal(walker.eulerAngles.y, cam.transform.eulerAngles.y, 1);
+        Harness.Run("click rightWalkthroughButton");
+        Assert.False(cam.isFirstPerson);
     }
 }

@@ -178,10 +178,15 @@ public class StandaloneTests
     [Fact]
     public void J12_Photo_DoubleClickShowsItAt36PercentOfScreenWidth()
     {
+        FreshDataPath();                                                 // no saved resolution
         StartViewer();
-        Harness.WaitFor(() => Harness.Find<Photo>() != null && LoadSaveManager.planLoaded);
+        Harness.WaitFor(() => Harness.Find<Photo>() != null && LoadSaveManager.planLoaded && PathNode.allNodes.Count > 5);
         Photo photo = Harness.Find<Photo>();
         UIManager ui = UIManager.instance;
+        // in first person, on the tour's first stop, once the view faces the photo
+        Harness.Run("click WalkthroughButton");
+        Transform view = Camera.main.transform, living = Harness.Go("Living Room").transform;
+        Harness.WaitFor(() => view.position == living.position && Mathf.Abs(Mathf.DeltaAngle(view.eulerAngles.y, 0)) < 0.1f, 12);
         Harness.ClickOn(photo.transform.position);
         Assert.Null(ui.rawImage.texture);
         Harness.ClickOn(photo.transform.position);
@@ -204,7 +209,8 @@ public class StandaloneTests
         Transform walker = Harness.Find<PathFinder>().transform;
         Transform living = Harness.Go("Living Room").transform, kitchen = Harness.Go("Kitchen").transform, stairs = Harness.Go("Stairs").transform;
         UnityEngine.UI.Image fade = Harness.Go("FadeImage").GetComponent<UnityEngine.UI.Image>();
-        Harness.Run("PathFinder BeginWalkthrough");
+        Harness.Run("click WalkthroughButton");
+        Assert.True(maxCamera.mcam.isFirstPerson);
         Harness.WaitFor(() => fade.color.a > 0.99f, 2);
         Assert.NotEqual(living.position, walker.position);
         Harness.WaitFor(() => walker.position == living.position, 1);
@@ -218,12 +224,11 @@ public class StandaloneTests
         Assert.True(Vector3.Distance(walker.position, kitchen.position) > 0.1f, "walks, not teleports");
         Harness.WaitFor(() => walker.position == kitchen.position, 10);
 
-        // An area button walks to its node.
-        GameObject button = UnityEngine.Object.Instantiate(UIManager.instance.areaTagHolder);
-        button.transform.SetParent(UIManager.instance.transform);
-        button.GetComponent<AreaNavButton>().pathNode = stairs.GetComponent<PathNode>();
         Harness.Wait(2);
-        Harness.Run(button.name + " BeginWalkTo");
+        Assert.Equal(walker.position, Camera.main.transform.position);   // seen from the walker
+
+        // An area button walks to its node.
+        Harness.Run("click AreaTag Stairs");
         Harness.WaitFor(() => walker.position == stairs.position, 10);
     }
 
