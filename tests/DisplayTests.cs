@@ -170,6 +170,7 @@ public class DisplayTests
     [Fact]
     public void J27_SmallUiEffects()
     {
+        StandaloneTests.FreshDataPath();                                 // no saved resolution
         Harness.Start("fullApp");
         UIManager ui = UIManager.instance;
         // Tooltip: shown 0.5 s after the call, 40 px below the pointer, pushed back on screen.
