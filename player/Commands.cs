@@ -12,7 +12,7 @@ public static class Commands
     /// <summary>
     /// Runs one line: `wait s`, `dump [object]`, `mouse x y`, `point object`, `press [0|1]`,
     /// `release [0|1]`, `keydown key`, `keyup key`, `axis name value`, `overui true|false`,
-    /// `click object`, or `object method [argument]` (SendMessage, as the page sends it).
+    /// `click object`, `type object text`, or `object method [argument]` (SendMessage, as the page sends it).
     /// Every line but wait and dump is followed by one frame, so its edge is seen.
     /// </summary>
     public static void Run(string line)
@@ -45,6 +45,7 @@ public static class Commands
                 case "up": Pointer<IPointerUpHandler>(Find(rest), (h, e) => h.OnPointerUp(e)); break;
                 case "drag": Pointer<IBeginDragHandler>(Find(rest), (h, e) => h.OnBeginDrag(e)); break;
                 case "click": Click(Find(rest)); break;
+                case "type": Type(Find(p[1]), p.Length > 2 ? p[2] : ""); break;
                 default: Send(Find(p[0]), p[1], p.Length > 2 ? p[2] : null); break;
             }
         }
@@ -101,6 +102,19 @@ public static class Commands
         data.position = Input.mousePosition;
         foreach (T h in handlers)
             handle(h, data);
+    }
+
+    /// <summary>
+    /// Typing into that object's InputField: its text set, then its end-edit event raised, as when
+    /// the user leaves the field.
+    /// </summary>
+    public static void Type(GameObject go, string text)
+    {
+        InputField f = go.GetComponent<InputField>();
+        if (f == null)
+            throw new ArgumentException(go.name + " has no InputField");
+        f.text = text;
+        f.onEndEdit.Invoke(f.text);
     }
 
     /// <summary>

@@ -97,18 +97,6 @@ public class DisplayTests
         Harness.WaitFor(() => LoadSaveManager.planLoaded, 20);
         Harness.Wait(1);
 
-        // A door leaf swings open on a click and closed on the next; its frame's collider is off
-        // as MoveableOpening turns it off for the first-person view, else the frame takes the click.
-        DoorController leaf = Harness.Go("French Door").GetComponentInChildren<DoorController>();
-        leaf.transform.parent.GetComponent<BoxCollider>().enabled = false;
-        Vector3 at = Camera.main.WorldToScreenPoint(leaf.transform.position);
-        Harness.ClickAt(at);
-        Harness.Wait(3);
-        Assert.InRange(leaf.transform.localEulerAngles.y, 85f, 90.01f);
-        Harness.ClickAt(at);
-        Harness.Wait(3);
-        Assert.InRange(Mathf.DeltaAngle(0, leaf.transform.localEulerAngles.y), -0.01f, 5f);
-
         // The sample cabinet door placed by the page: its bundle brings the clip "Take 001" (1 s)
         // and DoorOpenClose. The dropping click lands on the model, so it opens the door; a click
         // closes it, the next opens it.
@@ -120,7 +108,7 @@ public class DisplayTests
         AnimationState take = cabinet.GetComponent<Animation>()["Take 001"];
         Harness.Wait(1.1f);
         Assert.True(door.open);
-        at = Commands.ScreenPoint(cabinet);
+        Vector3 at = Commands.ScreenPoint(cabinet);
         for (int i = 0; i < 2; i++)
         {
             Harness.ClickAt(at);
@@ -139,6 +127,22 @@ public class DisplayTests
         Harness.Run("wait 1", cabinet.name + " PlayAnimation", "wait 0.3");
         Assert.Equal(-1f, take.speed);
         Assert.InRange(take.time, 0.66f, 0.7f);
+
+        // In first person (the walkthrough button) door frames take no clicks, so a click swings a
+        // leaf open and the next closes it: the tour ends in the kitchen, a drag turns to the door.
+        PathFinder walker = Harness.Find<PathFinder>();
+        Harness.Run("click WalkthroughButton");
+        Harness.WaitFor(() => walker.transform.position == Harness.Go("Kitchen").transform.position && !walker.pathing, 30);
+        Harness.Run("mouse 5 5", "press", "axis Mouse X 45", "axis Mouse X 0", "release");
+        DoorController leaf = Harness.Go("Double Door").GetComponentInChildren<DoorController>();
+        Harness.Wait(0.1f);
+        at = Camera.main.WorldToScreenPoint(leaf.transform.position);
+        Harness.ClickAt(at);
+        Harness.Wait(3);
+        Assert.InRange(leaf.transform.localEulerAngles.y, 85f, 90.01f);
+        Harness.ClickAt(at);
+        Harness.Wait(3);
+        Assert.InRange(Mathf.DeltaAngle(0, leaf.transform.localEulerAngles.y), -0.01f, 5f);
     }
 
     [Fact]
