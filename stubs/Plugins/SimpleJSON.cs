@@ -162,7 +162,6 @@ namespace SimpleJSON
         public JSONData(string v) { value = v ?? ""; }
         public JSONData(int v) { value = v.ToString(CultureInfo.InvariantCulture); bare = true; }
         public JSONData(float v) { value = v.ToString("R", CultureInfo.InvariantCulture); bare = true; }
-        public JSONData(double v) { value = v.ToString("R", CultureInfo.InvariantCulture); bare = true; }
         public JSONData(bool v) { value = v ? "true" : "false"; bare = true; }
         internal JSONData(string v, bool unquoted) { value = v; bare = unquoted; }
         internal static JSONData Null() { return new JSONData("null", true); }

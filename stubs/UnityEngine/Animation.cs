@@ -44,12 +44,6 @@ namespace UnityEngine
             set { Sync(); m_Time = value; }
         }
 
-        public float normalizedTime
-        {
-            get { return length > 0f ? time / length : 0f; }
-            set { time = value * length; }
-        }
-
         internal void Sync()
         {
             float now = Time.time;
@@ -87,8 +81,6 @@ namespace UnityEngine
             }
         }
 
-        public int GetClipCount() { return m_States.Count; }
-
         public void AddClip(AnimationClip clip, string newName)
         {
             RemoveClip(newName);
@@ -108,12 +100,6 @@ namespace UnityEngine
                 foreach (AnimationState s in m_States) if (s.enabled) return true;
                 return false;
             }
-        }
-
-        public bool IsPlaying(string name)
-        {
-            AnimationState s = this[name];
-            return s != null && s.enabled;
         }
 
         // Plays the default clip's state (or the first state), stopping the others.
@@ -140,17 +126,6 @@ namespace UnityEngine
             foreach (AnimationState s in m_States) { s.enabled = false; s.time = 0f; }
         }
 
-        public void Stop(string name)
-        {
-            AnimationState s = this[name];
-            if (s != null) { s.enabled = false; s.time = 0f; }
-        }
-
-        public void Rewind()
-        {
-            foreach (AnimationState s in m_States) s.time = 0f;
-        }
-
         public IEnumerator GetEnumerator() { return new List<AnimationState>(m_States).GetEnumerator(); }
     }
 
@@ -162,26 +137,13 @@ namespace UnityEngine
         public AudioClip() { name = ""; }
     }
 
-    // Plays nothing audible; isPlaying lasts the clip's length on the simulated clock.
+    // Plays nothing audible.
     public class AudioSource : Behaviour
     {
-        public AudioClip clip;
         public float volume = 1f;
         public float pitch = 1f;
-        public bool loop;
         public bool playOnAwake = true;
-        public bool mute;
-        float m_StartedAt = -1f;
 
-        public bool isPlaying
-        {
-            get { return m_StartedAt >= 0f && clip != null && (loop || Time.time - m_StartedAt < clip.length); }
-        }
-
-        public void Play() { m_StartedAt = Time.time; }
-        public void Stop() { m_StartedAt = -1f; }
-        public void Pause() { m_StartedAt = -1f; }
         public void PlayOneShot(AudioClip clip) { }
-        public void PlayOneShot(AudioClip clip, float volumeScale) { }
     }
 }

@@ -19,9 +19,6 @@ namespace UnityEngine
         public float depth;
 
         public float aspect { get { return Screen.height == 0 ? 1f : (float)Screen.width / Screen.height; } }
-        public int pixelWidth { get { return Screen.width; } }
-        public int pixelHeight { get { return Screen.height; } }
-        public Rect pixelRect { get { return new Rect(0, 0, Screen.width, Screen.height); } }
 
         // The first enabled camera on an active object tagged MainCamera.
         public static Camera main
@@ -117,7 +114,6 @@ namespace UnityEngine
         public static int width { get; set; } = 1280;
         public static int height { get; set; } = 720;
         public static bool fullScreen { get; set; }
-        public static float dpi { get { return 96f; } }
 
         public static Resolution[] resolutions
         {
@@ -130,11 +126,6 @@ namespace UnityEngine
                     new Resolution { width = 1920, height = 1080, refreshRate = 60 }
                 };
             }
-        }
-
-        public static Resolution currentResolution
-        {
-            get { return new Resolution { width = width, height = height, refreshRate = 60 }; }
         }
 
         public static void SetSize(int w, int h)

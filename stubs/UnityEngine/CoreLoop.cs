@@ -27,12 +27,6 @@ namespace UnityEngine
         public WaitUntil(Func<bool> predicate) { m_predicate = predicate; }
         public override bool keepWaiting { get { return !m_predicate(); } }
     }
-    public sealed class WaitWhile : CustomYieldInstruction
-    {
-        readonly Func<bool> m_predicate;
-        public WaitWhile(Func<bool> predicate) { m_predicate = predicate; }
-        public override bool keepWaiting { get { return m_predicate(); } }
-    }
 
     public sealed class Coroutine : YieldInstruction
     {
@@ -54,7 +48,7 @@ namespace UnityEngine
     {
         public MonoBehaviour owner;
         public string method;
-        public float time, rate;
+        public float time;
     }
 
     internal static class Engine
@@ -293,7 +287,7 @@ namespace UnityEngine
                 sub.m_waiters.Add(c);
                 return true;
             }
-            if (y is CustomYieldInstruction cy && (cy is WaitUntil || cy is WaitWhile || cy.GetType().Assembly != s_engine))
+            if (y is CustomYieldInstruction cy && (cy is WaitUntil || cy.GetType().Assembly != s_engine))
             {
                 bool wait;
                 try { wait = cy.keepWaiting; }
@@ -346,9 +340,9 @@ namespace UnityEngine
         }
 
         // ---- invoke ----
-        internal static void AddInvoke(MonoBehaviour owner, string method, float delay, float rate)
+        internal static void AddInvoke(MonoBehaviour owner, string method, float delay)
         {
-            invokes.Add(new InvokeEntry { owner = owner, method = method, time = Time.time + delay, rate = rate });
+            invokes.Add(new InvokeEntry { owner = owner, method = method, time = Time.time + delay });
         }
         static void RunInvokes()
         {
@@ -357,8 +351,7 @@ namespace UnityEngine
                 if (!invokes.Contains(i)) continue;
                 if (!Object.Alive(i.owner)) { invokes.Remove(i); continue; }
                 if (i.time > Time.time) continue;
-                if (i.rate > 0f) i.time += i.rate;
-                else invokes.Remove(i);
+                invokes.Remove(i);
                 if (FindMethod(i.owner.GetType(), i.method, 0) == null)
                     Debug.LogError("Trying to Invoke method: " + i.owner.GetType().Name + "." + i.method + " couldn't be called.");
                 else Call(i.owner, i.method);
@@ -389,10 +382,8 @@ namespace UnityEngine
         }
         internal static void Frame()
         {
-            Time.s_unscaledDelta = PlayerHost.DeltaTime;
             Time.s_delta = PlayerHost.DeltaTime * Time.timeScale;
             Time.s_time += Time.s_delta;
-            Time.s_unscaledTime += Time.s_unscaledDelta;
             Time.s_frameCount++;
             Guard(Input.BeginFrame);
             foreach (MonoBehaviour mb in pendingStarts.ToArray())
@@ -439,7 +430,6 @@ namespace UnityEngine
                 if (!Object.Alive(g) || g.m_transform.m_parent != null || g.m_isAsset || g.m_dontDestroy) continue;
                 DestroyNow(g);
             }
-            Time.s_levelLoadTime = Time.s_time;
             Action build;
             if (!scenes.TryGetValue(index, out build)) { Debug.LogError("Scene with build index " + index + " is not registered."); return; }
             Guard(build);
@@ -479,27 +469,21 @@ namespace UnityEngine
 
     public static class Time
     {
-        internal static float s_time, s_delta = 1f / 60f, s_unscaledDelta = 1f / 60f, s_unscaledTime, s_fixedTime, s_levelLoadTime;
+        internal static float s_time, s_delta = 1f / 60f, s_fixedTime;
         internal static int s_frameCount;
         internal static bool s_inFixed;
         static float s_timeScale = 1f, s_fixedDelta = 0.02f;
 
         public static float time { get { return s_inFixed ? s_fixedTime : s_time; } }
         public static float deltaTime { get { return s_inFixed ? s_fixedDelta : s_delta; } }
-        public static float unscaledDeltaTime { get { return s_unscaledDelta; } }
-        public static float unscaledTime { get { return s_unscaledTime; } }
-        public static float smoothDeltaTime { get { return s_delta; } }
         public static float fixedDeltaTime { get { return s_fixedDelta; } set { s_fixedDelta = Mathf.Max(0.0001f, value); } }
-        public static float fixedTime { get { return s_fixedTime; } }
         public static float timeScale { get { return s_timeScale; } set { s_timeScale = Mathf.Max(0f, value); } }
-        public static float realtimeSinceStartup { get { return s_unscaledTime; } }
-        public static float timeSinceLevelLoad { get { return s_time - s_levelLoadTime; } }
         public static int frameCount { get { return s_frameCount; } }
         public static float maximumDeltaTime = 0.3333333f;
         internal static void ResetState()
         {
-            s_time = s_unscaledTime = s_fixedTime = s_levelLoadTime = 0f;
-            s_delta = s_unscaledDelta = PlayerHost.DeltaTime;
+            s_time = s_fixedTime = 0f;
+            s_delta = PlayerHost.DeltaTime;
             s_frameCount = 0;
             s_inFixed = false;
             s_timeScale = 1f;
@@ -517,40 +501,15 @@ namespace UnityEngine
         }
         static string S(object m) { return m == null ? "Null" : m.ToString(); }
         public static void Log(object message) { Emit(S(message)); }
-        public static void Log(object message, Object context) { Emit(S(message)); }
-        public static void LogFormat(string format, params object[] args) { Emit(string.Format(format, args)); }
-        public static void LogWarning(object message) { Emit("[Warning] " + S(message)); }
-        public static void LogWarning(object message, Object context) { LogWarning(message); }
-        public static void LogWarningFormat(string format, params object[] args) { LogWarning(string.Format(format, args)); }
         public static void LogError(object message) { Emit("[Error] " + S(message)); }
-        public static void LogError(object message, Object context) { LogError(message); }
-        public static void LogErrorFormat(string format, params object[] args) { LogError(string.Format(format, args)); }
         public static void LogException(Exception exception) { Engine.LogException(exception); }
-        public static void LogException(Exception exception, Object context) { Engine.LogException(exception); }
-        public static void DrawLine(Vector3 start, Vector3 end) { }
-        public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
-        public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration) { }
-        public static void DrawRay(Vector3 start, Vector3 dir) { }
-        public static void DrawRay(Vector3 start, Vector3 dir, Color color) { }
-        public static void DrawRay(Vector3 start, Vector3 dir, Color color, float duration) { }
-        public static bool isDebugBuild { get { return true; } }
     }
 
     public static class Random
     {
         static System.Random s_rng = new System.Random(0);
         public static void InitState(int seed) { s_rng = new System.Random(seed); }
-        public static float value { get { return (float)s_rng.NextDouble(); } }
-        public static float Range(float min, float max) { return min + (float)s_rng.NextDouble() * (max - min); }
         public static int Range(int min, int max) { return max <= min ? min : s_rng.Next(min, max); }
-        public static Vector3 insideUnitSphere
-        {
-            get { Vector3 v; do v = new Vector3(Range(-1f, 1f), Range(-1f, 1f), Range(-1f, 1f)); while (v.sqrMagnitude > 1f); return v; }
-        }
-        public static Vector2 insideUnitCircle
-        {
-            get { Vector2 v; do v = new Vector2(Range(-1f, 1f), Range(-1f, 1f)); while (v.sqrMagnitude > 1f); return v; }
-        }
     }
 
     public static class Application
@@ -558,13 +517,10 @@ namespace UnityEngine
         public static RuntimePlatform platform { get { return PlayerHost.Platform; } }
         public static string absoluteURL { get { return PlayerHost.AbsoluteURL; } }
         public static bool isEditor { get { return platform == RuntimePlatform.WindowsEditor || platform == RuntimePlatform.OSXEditor; } }
-        public static bool isPlaying { get { return true; } }
-        public static bool isMobilePlatform { get { return platform == RuntimePlatform.Android || platform == RuntimePlatform.IPhonePlayer; } }
         public static string persistentDataPath
         {
             get { System.IO.Directory.CreateDirectory(PlayerHost.PersistentDataPath); return PlayerHost.PersistentDataPath; }
         }
-        public static string dataPath { get { return System.IO.Directory.GetCurrentDirectory(); } }
         public static string version = "1.0";
         public static bool runInBackground = true;
         public static int targetFrameRate = -1;
@@ -574,7 +530,6 @@ namespace UnityEngine
             Action<string, object[]> h = PlayerHost.ExternalCallHandler;
             if (h != null) h(functionName, args ?? new object[0]);
         }
-        public static void ExternalEval(string script) { ExternalCall("eval", script); }
         public static void OpenURL(string url) { PlayerHost.OpenedURLs.Add(url); }
     }
 }

@@ -54,7 +54,6 @@ namespace UnityEngine
         }
 
         public virtual string name { get { return m_name; } set { m_name = value ?? ""; } }
-        public int GetInstanceID() { return m_id; }
         public override int GetHashCode() { return m_id; }
         public override bool Equals(object other) { return other is Object o ? this == o : (other == null && m_destroyed); }
         public override string ToString() { return name + " (" + GetType().FullName + ")"; }
@@ -80,7 +79,6 @@ namespace UnityEngine
             Engine.pendingDestroys.Add(new KeyValuePair<Object, float>(obj, Time.time + t));
         }
         public static void DestroyImmediate(Object obj) { Engine.DestroyNow(obj); }
-        public static void DestroyImmediate(Object obj, bool allowDestroyingAssets) { Engine.DestroyNow(obj); }
         public static void DontDestroyOnLoad(Object target)
         {
             GameObject go = target as GameObject ?? (target is Component c ? c.gameObject : null);
@@ -89,25 +87,12 @@ namespace UnityEngine
 
         public static Object Instantiate(Object original) { return Cloner.Clone(original, null, false, null, null); }
         public static Object Instantiate(Object original, Transform parent) { return Cloner.Clone(original, parent, false, null, null); }
-        public static Object Instantiate(Object original, Transform parent, bool instantiateInWorldSpace)
-        {
-            return Cloner.Clone(original, parent, instantiateInWorldSpace, null, null);
-        }
         public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) { return Cloner.Clone(original, null, true, position, rotation); }
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation, Transform parent)
-        {
-            return Cloner.Clone(original, parent, true, position, rotation);
-        }
         public static T Instantiate<T>(T original) where T : Object { return (T)Instantiate((Object)original); }
         public static T Instantiate<T>(T original, Transform parent) where T : Object { return (T)Instantiate((Object)original, parent); }
-        public static T Instantiate<T>(T original, Transform parent, bool worldSpace) where T : Object { return (T)Instantiate((Object)original, parent, worldSpace); }
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
         {
             return (T)Instantiate((Object)original, position, rotation);
-        }
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object
-        {
-            return (T)Instantiate((Object)original, position, rotation, parent);
         }
 
         // Scene objects only: components and game objects must be active in the hierarchy.
@@ -130,12 +115,6 @@ namespace UnityEngine
             foreach (Object o in s_all.ToArray()) if (o is T t && Findable(o)) r.Add(t);
             return r.ToArray();
         }
-        public static Object[] FindObjectsOfType(Type type)
-        {
-            List<Object> r = new List<Object>();
-            foreach (Object o in s_all.ToArray()) if (type.IsInstanceOfType(o) && Findable(o)) r.Add(o);
-            return r.ToArray();
-        }
     }
 
     public sealed class GameObject : Object
@@ -149,10 +128,6 @@ namespace UnityEngine
 
         public GameObject() : this("New Game Object") { }
         public GameObject(string name) : this(name, true) { }
-        public GameObject(string name, params Type[] components) : this(name, true)
-        {
-            foreach (Type t in components) AddComponent(t);
-        }
         internal GameObject(string name, bool withTransform, Type transformType = null)
         {
             this.name = name;
@@ -171,9 +146,7 @@ namespace UnityEngine
         public GameObject gameObject { get { return this; } }
         public Transform transform { get { return m_transform; } }
         public string tag { get { return m_tag; } set { m_tag = value ?? "Untagged"; } }
-        public bool CompareTag(string t) { return m_tag == t; }
         public bool activeSelf { get { return m_activeSelf; } }
-        [Obsolete] public bool active { get { return activeInHierarchy; } set { SetActive(value); } }
         public bool activeInHierarchy
         {
             get
@@ -216,7 +189,6 @@ namespace UnityEngine
             }
             return null;
         }
-        public static GameObject FindWithTag(string tag) { return FindGameObjectWithTag(tag); }
         public static GameObject FindGameObjectWithTag(string tag)
         {
             foreach (GameObject g in s_gameObjects.ToArray()) if (Alive(g) && g.m_tag == tag && g.activeInHierarchy) return g;
@@ -274,21 +246,10 @@ namespace UnityEngine
             foreach (Component c in m_components) if (type.IsInstanceOfType(c) && Alive(c)) return c;
             return null;
         }
-        public Component GetComponent(string type)
-        {
-            foreach (Component c in m_components) if (c.GetType().Name == type && Alive(c)) return c;
-            return null;
-        }
         public T[] GetComponents<T>()
         {
             List<T> r = new List<T>();
             foreach (Component c in m_components) if (c is T t && Alive(c)) r.Add(t);
-            return r.ToArray();
-        }
-        public Component[] GetComponents(Type type)
-        {
-            List<Component> r = new List<Component>();
-            foreach (Component c in m_components) if (type.IsInstanceOfType(c) && Alive(c)) r.Add(c);
             return r.ToArray();
         }
         public T GetComponentInChildren<T>() { return GetComponentInChildren<T>(false); }
@@ -297,38 +258,24 @@ namespace UnityEngine
             T[] all = GetComponentsInChildren<T>(includeInactive);
             return all.Length > 0 ? all[0] : default(T);
         }
-        public Component GetComponentInChildren(Type type) { return GetComponentInChildren(type, false); }
-        public Component GetComponentInChildren(Type type, bool includeInactive)
-        {
-            List<Component> r = new List<Component>();
-            CollectChildren(m_transform, includeInactive, c => type.IsInstanceOfType(c), r, true, true);
-            return r.Count > 0 ? r[0] : null;
-        }
         public T[] GetComponentsInChildren<T>() { return GetComponentsInChildren<T>(false); }
         public T[] GetComponentsInChildren<T>(bool includeInactive)
         {
             List<Component> r = new List<Component>();
-            CollectChildren(m_transform, includeInactive, c => c is T, r, false, true);
+            CollectChildren(m_transform, includeInactive, c => c is T, r, true);
             T[] a = new T[r.Count];
             for (int i = 0; i < a.Length; i++) a[i] = (T)(object)r[i];
             return a;
         }
-        public Component[] GetComponentsInChildren(Type type, bool includeInactive = false)
-        {
-            List<Component> r = new List<Component>();
-            CollectChildren(m_transform, includeInactive, c => type.IsInstanceOfType(c), r, false, true);
-            return r.ToArray();
-        }
         // The object itself is always searched; its children only while active, unless inactive ones are asked for.
-        static bool CollectChildren(Transform t, bool inactive, Predicate<Component> match, List<Component> r, bool first, bool self = false)
+        static void CollectChildren(Transform t, bool inactive, Predicate<Component> match, List<Component> r, bool self = false)
         {
             GameObject g = t.m_gameObject;
-            if (!inactive && !self && !g.ActiveChain()) return false;
+            if (!inactive && !self && !g.ActiveChain()) return;
             foreach (Component c in g.m_components)
-                if (Alive(c) && match(c)) { r.Add(c); if (first) return true; }
+                if (Alive(c) && match(c)) r.Add(c);
             foreach (Transform ch in t.m_children.ToArray())
-                if (CollectChildren(ch, inactive, match, r, first) && first) return true;
-            return false;
+                CollectChildren(ch, inactive, match, r);
         }
         public T GetComponentInParent<T>()
         {
@@ -339,13 +286,6 @@ namespace UnityEngine
                 if (c != null) return c;
             }
             return default(T);
-        }
-        public T[] GetComponentsInParent<T>(bool includeInactive = false)
-        {
-            List<T> r = new List<T>();
-            for (Transform t = m_transform; t != null; t = t.m_parent)
-                if (includeInactive || t.m_gameObject.ActiveChain()) r.AddRange(t.m_gameObject.GetComponents<T>());
-            return r.ToArray();
         }
 
         public void SendMessage(string methodName) { SendMessage(methodName, null, SendMessageOptions.RequireReceiver); }
@@ -360,19 +300,6 @@ namespace UnityEngine
             if (!received && options == SendMessageOptions.RequireReceiver)
                 Debug.LogError("SendMessage " + methodName + " has no receiver!");
         }
-        public void BroadcastMessage(string methodName) { BroadcastMessage(methodName, null, SendMessageOptions.RequireReceiver); }
-        public void BroadcastMessage(string methodName, object parameter) { BroadcastMessage(methodName, parameter, SendMessageOptions.RequireReceiver); }
-        public void BroadcastMessage(string methodName, SendMessageOptions options) { BroadcastMessage(methodName, null, options); }
-        public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options)
-        {
-            foreach (MonoBehaviour mb in GetComponentsInChildren<MonoBehaviour>())
-                Engine.CallMessage(mb, methodName, parameter);
-        }
-        public void SendMessageUpwards(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-        {
-            for (Transform t = m_transform; t != null; t = t.m_parent)
-                t.m_gameObject.SendMessage(methodName, value, SendMessageOptions.DontRequireReceiver);
-        }
     }
 
     public class Component : Object
@@ -383,33 +310,13 @@ namespace UnityEngine
         public Transform transform { get { return m_gameObject != null ? m_gameObject.m_transform : null; } }
         public override string name { get { return m_gameObject != null ? m_gameObject.name : base.name; } set { if (m_gameObject != null) m_gameObject.name = value; else base.name = value; } }
         public string tag { get { return m_gameObject.tag; } set { m_gameObject.tag = value; } }
-        public bool CompareTag(string tag) { return m_gameObject.CompareTag(tag); }
 
         public T GetComponent<T>() { return m_gameObject.GetComponent<T>(); }
-        public Component GetComponent(Type type) { return m_gameObject.GetComponent(type); }
-        public Component GetComponent(string type) { return m_gameObject.GetComponent(type); }
         public T[] GetComponents<T>() { return m_gameObject.GetComponents<T>(); }
-        public Component[] GetComponents(Type type) { return m_gameObject.GetComponents(type); }
         public T GetComponentInChildren<T>() { return m_gameObject.GetComponentInChildren<T>(false); }
         public T GetComponentInChildren<T>(bool includeInactive) { return m_gameObject.GetComponentInChildren<T>(includeInactive); }
-        public Component GetComponentInChildren(Type type) { return m_gameObject.GetComponentInChildren(type); }
         public T[] GetComponentsInChildren<T>() { return m_gameObject.GetComponentsInChildren<T>(false); }
-        public T[] GetComponentsInChildren<T>(bool includeInactive) { return m_gameObject.GetComponentsInChildren<T>(includeInactive); }
-        public Component[] GetComponentsInChildren(Type type, bool includeInactive = false) { return m_gameObject.GetComponentsInChildren(type, includeInactive); }
         public T GetComponentInParent<T>() { return m_gameObject.GetComponentInParent<T>(); }
-        public T[] GetComponentsInParent<T>(bool includeInactive = false) { return m_gameObject.GetComponentsInParent<T>(includeInactive); }
-
-        public void SendMessage(string methodName) { m_gameObject.SendMessage(methodName); }
-        public void SendMessage(string methodName, object value) { m_gameObject.SendMessage(methodName, value); }
-        public void SendMessage(string methodName, SendMessageOptions options) { m_gameObject.SendMessage(methodName, options); }
-        public void SendMessage(string methodName, object value, SendMessageOptions options) { m_gameObject.SendMessage(methodName, value, options); }
-        public void BroadcastMessage(string methodName) { m_gameObject.BroadcastMessage(methodName); }
-        public void BroadcastMessage(string methodName, object parameter) { m_gameObject.BroadcastMessage(methodName, parameter); }
-        public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options) { m_gameObject.BroadcastMessage(methodName, parameter, options); }
-        public void SendMessageUpwards(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-        {
-            m_gameObject.SendMessageUpwards(methodName, value, options);
-        }
     }
 
     public class Behaviour : Component
@@ -425,7 +332,6 @@ namespace UnityEngine
                 if (this is MonoBehaviour mb && m_gameObject != null && m_gameObject.activeInHierarchy && Alive(this)) Engine.EnabledChanged(mb);
             }
         }
-        public bool isActiveAndEnabled { get { return m_enabled && m_gameObject != null && m_gameObject.activeInHierarchy; } }
     }
 
     public class MonoBehaviour : Behaviour
@@ -433,8 +339,6 @@ namespace UnityEngine
         internal bool m_awoken, m_started, m_live;
         internal MethodInfo[] m_loop;
         public bool useGUILayout = true;
-
-        public static void print(object message) { Debug.Log(message); }
 
         public Coroutine StartCoroutine(IEnumerator routine) { return Engine.StartCoroutine(this, routine, null); }
         public Coroutine StartCoroutine(string methodName) { return StartCoroutine(methodName, null); }
@@ -453,15 +357,10 @@ namespace UnityEngine
             return Engine.StartCoroutine(this, e, methodName);
         }
         public void StopCoroutine(IEnumerator routine) { Engine.StopCoroutines(this, c => routine != null && c.m_routine == routine); }
-        public void StopCoroutine(Coroutine routine) { Engine.StopCoroutines(this, c => c == routine); }
         public void StopCoroutine(string methodName) { Engine.StopCoroutines(this, c => c.m_methodName == methodName); }
         public void StopAllCoroutines() { Engine.StopCoroutines(this, c => true); }
 
-        public void Invoke(string methodName, float time) { Engine.AddInvoke(this, methodName, time, -1f); }
-        public void InvokeRepeating(string methodName, float time, float repeatRate) { Engine.AddInvoke(this, methodName, time, repeatRate); }
+        public void Invoke(string methodName, float time) { Engine.AddInvoke(this, methodName, time); }
         public void CancelInvoke() { Engine.invokes.RemoveAll(i => i.owner == this); }
-        public void CancelInvoke(string methodName) { Engine.invokes.RemoveAll(i => i.owner == this && i.method == methodName); }
-        public bool IsInvoking() { return Engine.invokes.Exists(i => i.owner == this); }
-        public bool IsInvoking(string methodName) { return Engine.invokes.Exists(i => i.owner == this && i.method == methodName); }
     }
 }

@@ -37,32 +37,24 @@ namespace UnityEngine
 
         public Vector3 forward { get { return rotation * Vector3.forward; } set { rotation = Quaternion.LookRotation(value); } }
         public Vector3 right { get { return rotation * Vector3.right; } set { rotation = Quaternion.FromToRotation(Vector3.right, value); } }
-        public Vector3 up { get { return rotation * Vector3.up; } set { rotation = Quaternion.FromToRotation(Vector3.up, value); } }
 
         public Vector3 TransformPoint(Vector3 p)
         {
             Vector3 l = m_localRotation * Vector3.Scale(m_localScale, p) + m_localPosition;
             return m_parent == null ? l : m_parent.TransformPoint(l);
         }
-        public Vector3 TransformPoint(float x, float y, float z) { return TransformPoint(new Vector3(x, y, z)); }
         public Vector3 InverseTransformPoint(Vector3 p)
         {
             Vector3 l = m_parent == null ? p : m_parent.InverseTransformPoint(p);
             return InvScale(Quaternion.Inverse(m_localRotation) * (l - m_localPosition), m_localScale);
         }
-        public Vector3 InverseTransformPoint(float x, float y, float z) { return InverseTransformPoint(new Vector3(x, y, z)); }
         public Vector3 TransformDirection(Vector3 d) { return rotation * d; }
-        public Vector3 TransformDirection(float x, float y, float z) { return TransformDirection(new Vector3(x, y, z)); }
-        public Vector3 InverseTransformDirection(Vector3 d) { return Quaternion.Inverse(rotation) * d; }
-        public Vector3 TransformVector(Vector3 v) { return TransformPoint(v) - TransformPoint(Vector3.zero); }
-        public Vector3 InverseTransformVector(Vector3 v) { return InverseTransformPoint(v) - InverseTransformPoint(Vector3.zero); }
         static Vector3 InvScale(Vector3 v, Vector3 s)
         {
             return new Vector3(s.x == 0f ? 0f : v.x / s.x, s.y == 0f ? 0f : v.y / s.y, s.z == 0f ? 0f : v.z / s.z);
         }
 
         public Transform parent { get { return m_parent; } set { SetParent(value, true); } }
-        public void SetParent(Transform p) { SetParent(p, true); }
         public void SetParent(Transform p, bool worldPositionStays)
         {
             if (p == m_parent) return;
@@ -91,22 +83,11 @@ namespace UnityEngine
                 else p.m_children.Insert(index, this);
             }
         }
-        public void SetPositionAndRotation(Vector3 pos, Quaternion rot) { position = pos; rotation = rot; }
 
         public Transform root { get { Transform t = this; while (t.m_parent != null) t = t.m_parent; return t; } }
         public int childCount { get { return m_children.Count; } }
         public Transform GetChild(int index) { return m_children[index]; }
         public bool IsChildOf(Transform p) { for (Transform t = this; t != null; t = t.m_parent) if (t == p) return true; return false; }
-        public int GetSiblingIndex() { return m_parent == null ? 0 : m_parent.m_children.IndexOf(this); }
-        public void SetSiblingIndex(int index)
-        {
-            if (m_parent == null) return;
-            m_parent.m_children.Remove(this);
-            m_parent.m_children.Insert(Mathf.Clamp(index, 0, m_parent.m_children.Count), this);
-        }
-        public void SetAsFirstSibling() { SetSiblingIndex(0); }
-        public void SetAsLastSibling() { SetSiblingIndex(int.MaxValue); }
-        public void DetachChildren() { foreach (Transform c in m_children.ToArray()) c.SetParent(null, true); }
         public Transform Find(string n)
         {
             Transform t = this;
@@ -120,7 +101,6 @@ namespace UnityEngine
             }
             return t;
         }
-        public Transform FindChild(string n) { return Find(n); }
         public IEnumerator GetEnumerator() { return m_children.ToArray().GetEnumerator(); }
 
         public void Translate(Vector3 translation) { Translate(translation, Space.Self); }
@@ -129,37 +109,16 @@ namespace UnityEngine
             position += relativeTo == Space.World ? translation : TransformDirection(translation);
         }
         public void Translate(float x, float y, float z) { Translate(new Vector3(x, y, z), Space.Self); }
-        public void Translate(float x, float y, float z, Space relativeTo) { Translate(new Vector3(x, y, z), relativeTo); }
-        public void Translate(Vector3 translation, Transform relativeTo)
-        {
-            position += relativeTo != null ? relativeTo.TransformDirection(translation) : translation;
-        }
 
-        public void Rotate(Vector3 eulers) { Rotate(eulers, Space.Self); }
         public void Rotate(Vector3 eulers, Space relativeTo)
         {
             Quaternion q = Quaternion.Euler(eulers);
             if (relativeTo == Space.Self) localRotation = m_localRotation * q;
             else rotation = q * rotation;
         }
-        public void Rotate(float x, float y, float z) { Rotate(new Vector3(x, y, z), Space.Self); }
         public void Rotate(float x, float y, float z, Space relativeTo) { Rotate(new Vector3(x, y, z), relativeTo); }
-        public void Rotate(Vector3 axis, float angle) { Rotate(axis, angle, Space.Self); }
-        public void Rotate(Vector3 axis, float angle, Space relativeTo)
-        {
-            Vector3 worldAxis = relativeTo == Space.Self ? TransformDirection(axis) : axis;
-            rotation = Quaternion.AngleAxis(angle, worldAxis) * rotation;
-        }
-        public void RotateAround(Vector3 point, Vector3 axis, float angle)
-        {
-            Quaternion q = Quaternion.AngleAxis(angle, axis);
-            position = point + q * (position - point);
-            rotation = q * rotation;
-        }
 
         public void LookAt(Transform target) { LookAt(target.position, Vector3.up); }
-        public void LookAt(Transform target, Vector3 worldUp) { LookAt(target.position, worldUp); }
-        public void LookAt(Vector3 worldPosition) { LookAt(worldPosition, Vector3.up); }
         public void LookAt(Vector3 worldPosition, Vector3 worldUp)
         {
             Vector3 d = worldPosition - position;

@@ -17,12 +17,7 @@ namespace UnityEngine.EventSystems
             set { s_Current = value; }
         }
 
-        public GameObject currentSelectedGameObject { get; private set; }
-
         public bool IsPointerOverGameObject() { return pointerOverUI; }
-        public bool IsPointerOverGameObject(int pointerId) { return pointerOverUI; }
-
-        public void SetSelectedGameObject(GameObject selected) { currentSelectedGameObject = selected; }
 
         internal static void ResetState()
         {
@@ -39,25 +34,11 @@ namespace UnityEngine.EventSystems
     public class BaseEventData
     {
         public BaseEventData(EventSystem eventSystem) { }
-        public bool used { get; private set; }
-        public void Use() { used = true; }
-        public GameObject selectedObject { get { return EventSystem.current.currentSelectedGameObject; } }
     }
 
     public class PointerEventData : BaseEventData
     {
-        public enum InputButton { Left = 0, Right = 1, Middle = 2 }
-
         public Vector2 position;
-        public Vector2 delta;
-        public Vector2 pressPosition;
-        public Vector2 scrollDelta;
-        public InputButton button;
-        public int clickCount;
-        public int pointerId;
-        public GameObject pointerPress;
-        public GameObject pointerEnter;
-        public GameObject pointerDrag;
 
         public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
     }

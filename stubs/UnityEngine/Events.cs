@@ -8,7 +8,6 @@ namespace UnityEngine.Events
 {
     public delegate void UnityAction();
     public delegate void UnityAction<T0>(T0 arg0);
-    public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
 
     // A call saved with the event, as the inspector makes: a method of a target object, copied with the object.
     [Serializable]
@@ -28,15 +27,11 @@ namespace UnityEngine.Events
 
         internal List<Delegate> Listeners { get { return s_Listeners.GetOrCreateValue(this); } }
 
-        public int GetPersistentEventCount() { return m_PersistentCalls.Count; }
-
         // Host-side wiring: a call to target's method (with the event's argument when it takes one).
         public void AddPersistentListener(Object target, string methodName)
         {
             m_PersistentCalls.Add(new PersistentCall { target = target, methodName = methodName });
         }
-
-        public void RemoveAllListeners() { Listeners.Clear(); }
 
         protected void InvokeAll(object[] args)
         {
@@ -83,7 +78,6 @@ namespace UnityEngine.Events
     public class UnityEvent : UnityEventBase
     {
         public void AddListener(UnityAction call) { Listeners.Add(call); }
-        public void RemoveListener(UnityAction call) { Listeners.Remove(call); }
         public void Invoke() { InvokeAll(new object[0]); }
     }
 
@@ -91,15 +85,6 @@ namespace UnityEngine.Events
     public class UnityEvent<T0> : UnityEventBase
     {
         public void AddListener(UnityAction<T0> call) { Listeners.Add(call); }
-        public void RemoveListener(UnityAction<T0> call) { Listeners.Remove(call); }
         public void Invoke(T0 arg0) { InvokeAll(new object[] { arg0 }); }
-    }
-
-    [Serializable]
-    public class UnityEvent<T0, T1> : UnityEventBase
-    {
-        public void AddListener(UnityAction<T0, T1> call) { Listeners.Add(call); }
-        public void RemoveListener(UnityAction<T0, T1> call) { Listeners.Remove(call); }
-        public void Invoke(T0 arg0, T1 arg1) { InvokeAll(new object[] { arg0, arg1 }); }
     }
 }

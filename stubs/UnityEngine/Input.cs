@@ -21,11 +21,7 @@ namespace UnityEngine
 
     public struct Touch
     {
-        public int fingerId;
-        public Vector2 position;
         public Vector2 deltaPosition;
-        public float deltaTime;
-        public int tapCount;
         public TouchPhase phase;
     }
 
@@ -35,11 +31,7 @@ namespace UnityEngine
     {
         public static bool visible = true;
         public static CursorLockMode lockState = CursorLockMode.None;
-
-        public static void SetCursor(Texture2D texture, Vector2 hotspot, CursorMode cursorMode) { }
     }
-
-    public enum CursorMode { Auto, ForceSoftware }
 
     public static class Input
     {
@@ -50,7 +42,7 @@ namespace UnityEngine
         static readonly HashSet<KeyCode> s_Keys = new HashSet<KeyCode>(), s_KeysPressed = new HashSet<KeyCode>(), s_KeysReleased = new HashSet<KeyCode>();
         static HashSet<KeyCode> s_FrameKeys = new HashSet<KeyCode>(), s_KeysDown = new HashSet<KeyCode>(), s_KeysUp = new HashSet<KeyCode>();
         static readonly Dictionary<string, float> s_Axes = new Dictionary<string, float>();
-        static Touch[] s_Touches = new Touch[0];
+        static readonly Touch[] s_Touches = new Touch[0];
 
         public static bool multiTouchEnabled = true;
 
@@ -73,8 +65,6 @@ namespace UnityEngine
         }
 
         public static void SetAxis(string name, float value) { s_Axes[name] = value; }
-
-        public static void SetTouches(Touch[] touches) { s_Touches = touches ?? new Touch[0]; }
 
         // Called by the player loop at the start of each frame: the Down/Up edges since the last frame.
         internal static void BeginFrame()
@@ -100,7 +90,6 @@ namespace UnityEngine
             s_Keys.Clear(); s_KeysPressed.Clear(); s_KeysReleased.Clear();
             s_FrameKeys = new HashSet<KeyCode>(); s_KeysDown = new HashSet<KeyCode>(); s_KeysUp = new HashSet<KeyCode>();
             s_Axes.Clear();
-            s_Touches = new Touch[0];
             s_Over = null;
             s_Pressed = null;
             Cursor.visible = true;
@@ -116,12 +105,6 @@ namespace UnityEngine
         public static bool GetKey(KeyCode key) { return s_FrameKeys.Contains(key); }
         public static bool GetKeyDown(KeyCode key) { return s_KeysDown.Contains(key); }
         public static bool GetKeyUp(KeyCode key) { return s_KeysUp.Contains(key); }
-        public static bool GetKey(string name) { return GetKey(KeyFromName(name)); }
-        public static bool GetKeyDown(string name) { return GetKeyDown(KeyFromName(name)); }
-        public static bool GetKeyUp(string name) { return GetKeyUp(KeyFromName(name)); }
-
-        public static bool anyKey { get { return s_FrameKeys.Count > 0 || s_FrameHeld[0] || s_FrameHeld[1] || s_FrameHeld[2]; } }
-        public static bool anyKeyDown { get { return s_KeysDown.Count > 0 || s_Down[0] || s_Down[1] || s_Down[2]; } }
 
         public static float GetAxis(string axisName)
         {
@@ -129,25 +112,8 @@ namespace UnityEngine
             return s_Axes.TryGetValue(axisName, out v) ? v : 0f;
         }
 
-        public static float GetAxisRaw(string axisName) { return GetAxis(axisName); }
-
         public static int touchCount { get { return s_Touches.Length; } }
-        public static Touch[] touches { get { return (Touch[])s_Touches.Clone(); } }
         public static Touch GetTouch(int index) { return s_Touches[index]; }
-
-        // Unity's key names ("left shift", "a", "1", "up", "escape") to KeyCode.
-        static KeyCode KeyFromName(string name)
-        {
-            string n = name.Replace(" ", "");
-            if (n.Length == 1 && char.IsDigit(n[0])) return KeyCode.Alpha0 + (n[0] - '0');
-            if (n == "up" || n == "down" || n == "left" || n == "right") n += "arrow";
-            if (n == "enter") n = "return";
-            if (n == "leftcmd" || n == "rightcmd") n = n.Replace("cmd", "command");
-            if (n == "leftctrl" || n == "rightctrl") n = n.Replace("ctrl", "control");
-            KeyCode k;
-            if (Enum.TryParse(n, true, out k)) return k;
-            throw new ArgumentException("Input Key named: " + name + " is unknown");
-        }
 
         // ---- OnMouse* messages, sent after BeginFrame by the player loop ----
         static GameObject s_Over, s_Pressed;

@@ -34,10 +34,7 @@ namespace UnityEngine
         // The body is read at once; isDone waits PlayerHost.DownloadFrames frames, as a slow network would.
         int m_ReadyFrame;
         public bool isDone { get { return Time.frameCount >= m_ReadyFrame; } }
-        public float progress { get { return isDone ? 1f : 0f; } }
         public string error { get { return m_Error; } }
-        public byte[] bytes { get { return m_Bytes; } }
-        public int bytesDownloaded { get { return m_Bytes.Length; } }
 
         public string text
         {
@@ -161,8 +158,6 @@ namespace UnityEngine
     {
         public Object asset;
         public Object[] allAssets = new Object[0];
-        public bool isDone { get { return true; } }
-        public float progress { get { return 1f; } }
     }
 
     // A text bundle: one asset a line, "GameObject <name>" or "Material <name>". Loaded assets are blank placeholders;
@@ -219,8 +214,6 @@ namespace UnityEngine
 
         public Object LoadAsset(string name) { return LoadAsset(name, typeof(Object)); }
 
-        public T LoadAsset<T>(string name) where T : Object { return LoadAsset(name, typeof(T)) as T; }
-
         public Object LoadAsset(string name, Type type)
         {
             if (m_Unloaded || name == null) return null;
@@ -240,19 +233,10 @@ namespace UnityEngine
             return null;
         }
 
-        public AssetBundleRequest LoadAssetAsync(string name) { return LoadAssetAsync(name, typeof(Object)); }
-
         public AssetBundleRequest LoadAssetAsync(string name, Type type)
         {
             Object a = LoadAsset(name, type);
             return new AssetBundleRequest { asset = a, allAssets = a != null ? new Object[] { a } : new Object[0] };
-        }
-
-        public Object[] LoadAllAssets()
-        {
-            List<Object> all = new List<Object>();
-            foreach (string n in m_Names) all.Add(LoadAsset(n));
-            return all.ToArray();
         }
 
         public void Unload(bool unloadAllLoadedObjects)

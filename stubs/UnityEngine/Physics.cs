@@ -22,8 +22,6 @@ namespace UnityEngine
         public float maxDepenetrationVelocity = 1e10f;
         public float maxAngularVelocity = 7f;
         public RigidbodyConstraints constraints;
-        public Vector3 velocity;
-        public Vector3 angularVelocity;
     }
 
     public struct RaycastHit
@@ -34,7 +32,6 @@ namespace UnityEngine
         public Collider collider;
 
         public Transform transform { get { return collider != null ? collider.transform : null; } }
-        public Rigidbody rigidbody { get { return collider != null ? collider.attachedRigidbody : null; } }
     }
 
     public class Collider : Component
@@ -58,19 +55,6 @@ namespace UnityEngine
                     b.Encapsulate(transform.TransformPoint(c + corner));
                 }
                 return b;
-            }
-        }
-
-        public Rigidbody attachedRigidbody
-        {
-            get
-            {
-                for (Transform t = transform; t != null; t = t.parent)
-                {
-                    Rigidbody r = t.GetComponent<Rigidbody>();
-                    if (r != null) return r;
-                }
-                return null;
             }
         }
     }
@@ -102,7 +86,6 @@ namespace UnityEngine
     public class MeshCollider : Collider
     {
         Mesh m_Mesh;
-        public bool convex;
 
         // Like Unity, a MeshCollider without its own mesh uses the MeshFilter's.
         public Mesh sharedMesh
@@ -133,18 +116,6 @@ namespace UnityEngine
         public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
         {
             return Raycast(ray.origin, ray.direction, out hitInfo, maxDistance, layerMask, queryTriggerInteraction);
-        }
-
-        public static bool Raycast(Ray ray, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
-        {
-            RaycastHit hit;
-            return Raycast(ray.origin, ray.direction, out hit, maxDistance, layerMask, queryTriggerInteraction);
-        }
-
-        public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
-        {
-            RaycastHit hit;
-            return Raycast(origin, direction, out hit, maxDistance, layerMask, queryTriggerInteraction);
         }
 
         public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)

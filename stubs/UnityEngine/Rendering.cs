@@ -58,8 +58,6 @@ namespace UnityEngine
             set { sharedMaterial = value; }
         }
 
-        public bool isVisible { get { return enabled && gameObject.activeInHierarchy; } }
-
         // The mesh's box carried into world space by the transform.
         public Bounds bounds
         {
@@ -100,8 +98,6 @@ namespace UnityEngine
         Vector3[] m_Normals = new Vector3[0];
         Vector4[] m_Tangents = new Vector4[0];
         Vector2[] m_UV = new Vector2[0];
-        Vector2[] m_UV2 = new Vector2[0];
-        Color[] m_Colors = new Color[0];
         List<int[]> m_SubMeshes = new List<int[]> { new int[0] };
         public Bounds bounds;
 
@@ -112,8 +108,6 @@ namespace UnityEngine
         public Vector3[] normals { get { return (Vector3[])m_Normals.Clone(); } set { m_Normals = Copy(value); } }
         public Vector4[] tangents { get { return (Vector4[])m_Tangents.Clone(); } set { m_Tangents = Copy(value); } }
         public Vector2[] uv { get { return (Vector2[])m_UV.Clone(); } set { m_UV = Copy(value); } }
-        public Vector2[] uv2 { get { return (Vector2[])m_UV2.Clone(); } set { m_UV2 = Copy(value); } }
-        public Color[] colors { get { return (Color[])m_Colors.Clone(); } set { m_Colors = Copy(value); } }
 
         static T[] Copy<T>(T[] a) { return a != null ? (T[])a.Clone() : new T[0]; }
 
@@ -150,14 +144,6 @@ namespace UnityEngine
             if (submesh >= m_SubMeshes.Count) subMeshCount = submesh + 1;
             m_SubMeshes[submesh] = Copy(triangles);
             RecalculateBounds();
-        }
-
-        public void Clear()
-        {
-            m_Vertices = new Vector3[0]; m_Normals = new Vector3[0]; m_Tangents = new Vector4[0];
-            m_UV = new Vector2[0]; m_UV2 = new Vector2[0]; m_Colors = new Color[0];
-            m_SubMeshes = new List<int[]> { new int[0] };
-            bounds = new Bounds(Vector3.zero, Vector3.zero);
         }
 
         public void RecalculateBounds()
@@ -229,7 +215,6 @@ namespace UnityEngine
         readonly Dictionary<string, float> m_Floats = new Dictionary<string, float>();
         readonly Dictionary<string, Texture> m_Textures = new Dictionary<string, Texture>();
         readonly Dictionary<string, Vector2> m_Scales = new Dictionary<string, Vector2>();
-        readonly Dictionary<string, Vector2> m_Offsets = new Dictionary<string, Vector2>();
         readonly HashSet<string> m_Keywords = new HashSet<string>();
 
         public Material(Shader shader)
@@ -248,7 +233,6 @@ namespace UnityEngine
             m_Floats = new Dictionary<string, float>(source.m_Floats);
             m_Textures = new Dictionary<string, Texture>(source.m_Textures);
             m_Scales = new Dictionary<string, Vector2>(source.m_Scales);
-            m_Offsets = new Dictionary<string, Vector2>(source.m_Offsets);
             m_Keywords = new HashSet<string>(source.m_Keywords);
         }
 
@@ -263,39 +247,24 @@ namespace UnityEngine
         public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
         public Texture mainTexture { get { return GetTexture("_MainTex"); } set { SetTexture("_MainTex", value); } }
         public Vector2 mainTextureScale { get { return GetTextureScale("_MainTex"); } set { SetTextureScale("_MainTex", value); } }
-        public Vector2 mainTextureOffset { get { return GetTextureOffset("_MainTex"); } set { SetTextureOffset("_MainTex", value); } }
 
         public void EnableKeyword(string keyword) { m_Keywords.Add(keyword); }
-        public void DisableKeyword(string keyword) { m_Keywords.Remove(keyword); }
-        public bool IsKeywordEnabled(string keyword) { return m_Keywords.Contains(keyword); }
-
-        public bool HasProperty(string propertyName)
-        {
-            return m_Colors.ContainsKey(propertyName) || m_Floats.ContainsKey(propertyName) || m_Textures.ContainsKey(propertyName);
-        }
 
         public void SetColor(string propertyName, Color value) { m_Colors[propertyName] = value; }
         public Color GetColor(string propertyName) { Color c; return m_Colors.TryGetValue(propertyName, out c) ? c : new Color(0, 0, 0, 0); }
         public void SetFloat(string propertyName, float value) { m_Floats[propertyName] = value; }
-        public float GetFloat(string propertyName) { float f; return m_Floats.TryGetValue(propertyName, out f) ? f : 0f; }
-        public void SetInt(string propertyName, int value) { SetFloat(propertyName, value); }
-        public int GetInt(string propertyName) { return (int)GetFloat(propertyName); }
         public void SetTexture(string propertyName, Texture value) { m_Textures[propertyName] = value; }
         public Texture GetTexture(string propertyName) { Texture t; return m_Textures.TryGetValue(propertyName, out t) ? t : null; }
         public void SetTextureScale(string propertyName, Vector2 value) { m_Scales[propertyName] = value; }
         public Vector2 GetTextureScale(string propertyName) { Vector2 v; return m_Scales.TryGetValue(propertyName, out v) ? v : Vector2.one; }
-        public void SetTextureOffset(string propertyName, Vector2 value) { m_Offsets[propertyName] = value; }
-        public Vector2 GetTextureOffset(string propertyName) { Vector2 v; return m_Offsets.TryGetValue(propertyName, out v) ? v : Vector2.zero; }
     }
 
     public enum TextureFormat { Alpha8 = 1, ARGB32 = 5, RGB24 = 3, RGBA32 = 4, DXT1 = 10, DXT5 = 12 }
-    public enum TextureWrapMode { Repeat, Clamp }
     public enum FilterMode { Point, Bilinear, Trilinear }
 
     public class Texture : Object
     {
         protected int m_Width, m_Height;
-        public TextureWrapMode wrapMode;
         public FilterMode filterMode = FilterMode.Bilinear;
 
         public virtual int width { get { return m_Width; } set { m_Width = value; } }
@@ -332,35 +301,6 @@ namespace UnityEngine
             Array.Copy(colors, p, Math.Min(colors.Length, p.Length));
         }
 
-        public Color[] GetPixels()
-        {
-            Color32[] p = Pixels();
-            Color[] c = new Color[p.Length];
-            for (int i = 0; i < p.Length; i++) c[i] = p[i];
-            return c;
-        }
-
-        public void SetPixels(Color[] colors)
-        {
-            Color32[] p = Pixels();
-            for (int i = 0; i < p.Length && i < colors.Length; i++) p[i] = colors[i];
-        }
-
-        public Color GetPixel(int x, int y)
-        {
-            Color32[] p = Pixels();
-            if (p.Length == 0) return new Color(0, 0, 0, 0);
-            x = Mathf.Clamp(x, 0, m_Width - 1);
-            y = Mathf.Clamp(y, 0, m_Height - 1);
-            return p[y * m_Width + x];
-        }
-
-        public void SetPixel(int x, int y, Color color)
-        {
-            if (x < 0 || y < 0 || x >= m_Width || y >= m_Height) return;
-            Pixels()[y * m_Width + x] = color;
-        }
-
         public bool Resize(int width, int height)
         {
             m_Width = width;
@@ -369,15 +309,7 @@ namespace UnityEngine
             return true;
         }
 
-        public bool Resize(int width, int height, TextureFormat textureFormat, bool hasMipMap)
-        {
-            format = textureFormat;
-            return Resize(width, height);
-        }
-
         public void Apply() { }
-        public void Apply(bool updateMipmaps) { }
-        public void Apply(bool updateMipmaps, bool makeNoLongerReadable) { }
 
         // Takes the size of a PNG or JPEG; anything else leaves Unity's 8x8 stand-in image and returns false.
         public bool LoadImage(byte[] data)
@@ -460,10 +392,7 @@ namespace UnityEngine
         public float shadowStrength = 1f;
     }
 
-    public class Projector : Behaviour
-    {
-        public Material material;
-    }
+    public class Projector : Behaviour { }
 
     public static class RenderSettings
     {
@@ -504,9 +433,6 @@ namespace UnityEngine
         public static Color color = Color.white;
         public static void DrawLine(Vector3 from, Vector3 to) { }
         public static void DrawWireSphere(Vector3 center, float radius) { }
-        public static void DrawSphere(Vector3 center, float radius) { }
-        public static void DrawWireCube(Vector3 center, Vector3 size) { }
-        public static void DrawCube(Vector3 center, Vector3 size) { }
     }
 
     public enum TextAlignment { Left, Center, Right }
@@ -515,7 +441,6 @@ namespace UnityEngine
     {
         public string text = "";
         public Color color = Color.white;
-        public int fontSize;
         public float characterSize = 1f;
         public TextAnchor anchor = TextAnchor.UpperLeft;
         public TextAlignment alignment = TextAlignment.Left;

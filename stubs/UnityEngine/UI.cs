@@ -9,7 +9,6 @@ namespace UnityEngine
     public class RectTransform : Transform
     {
         public Vector2 sizeDelta = new Vector2(100f, 100f);
-        public Vector2 anchoredPosition;
         public Vector2 anchorMin = new Vector2(0.5f, 0.5f);
         public Vector2 anchorMax = new Vector2(0.5f, 0.5f);
         public Vector2 pivot = new Vector2(0.5f, 0.5f);
@@ -27,7 +26,6 @@ namespace UnityEngine
         readonly UI.Graphic m_Graphic;
         internal CanvasRenderer(UI.Graphic graphic) { m_Graphic = graphic; }
         public float GetAlpha() { return m_Graphic.CurrentAlpha(); }
-        public void SetAlpha(float alpha) { m_Graphic.CrossFadeAlpha(alpha, 0f, true); }
     }
 }
 
@@ -40,7 +38,6 @@ namespace UnityEngine.UI
         Material m_Material;
         float m_AlphaFrom = 1f, m_AlphaTo = 1f, m_FadeStart, m_FadeDuration;
 
-        public RectTransform rectTransform { get { return transform as RectTransform; } }
         public CanvasRenderer canvasRenderer { get { return new CanvasRenderer(this); } }
 
         // Its own material, made on first use.
@@ -78,11 +75,7 @@ namespace UnityEngine.UI
 
     public class Image : MaskableGraphic
     {
-        public enum Type { Simple, Sliced, Tiled, Filled }
-
         public Sprite sprite;
-        public Type type;
-        public bool preserveAspect;
         float m_FillAmount = 1f;
 
         public float fillAmount { get { return m_FillAmount; } set { m_FillAmount = Mathf.Clamp01(value); } }
@@ -185,8 +178,6 @@ namespace UnityEngine.UI
         public int characterLimit;
         [SerializeField] string m_Text = "";
 
-        public bool isFocused { get { return false; } }
-
         public string text
         {
             get { return m_Text; }
@@ -202,35 +193,7 @@ namespace UnityEngine.UI
         }
     }
 
-    public class Slider : Selectable
-    {
-        [Serializable] public class SliderEvent : UnityEvent<float> { }
-
-        public SliderEvent onValueChanged = new SliderEvent();
-        public float minValue;
-        public float maxValue = 1f;
-        public bool wholeNumbers;
-        [SerializeField] float m_Value;
-
-        public float value
-        {
-            get { return m_Value; }
-            set
-            {
-                float v = Mathf.Clamp(value, minValue, maxValue);
-                if (wholeNumbers) v = Mathf.Round(v);
-                if (m_Value == v) return;
-                m_Value = v;
-                onValueChanged.Invoke(v);
-            }
-        }
-
-        public float normalizedValue
-        {
-            get { return maxValue == minValue ? 0f : (value - minValue) / (maxValue - minValue); }
-            set { this.value = minValue + value * (maxValue - minValue); }
-        }
-    }
+    public class Slider : Selectable { }
 
     public class Dropdown : Selectable
     {
@@ -238,12 +201,9 @@ namespace UnityEngine.UI
         public class OptionData
         {
             public string text;
-            public Sprite image;
 
             public OptionData() { }
             public OptionData(string text) { this.text = text; }
-            public OptionData(Sprite image) { this.image = image; }
-            public OptionData(string text, Sprite image) { this.text = text; this.image = image; }
         }
 
         [Serializable] public class DropdownEvent : UnityEvent<int> { }
@@ -274,21 +234,6 @@ namespace UnityEngine.UI
             if (captionText != null)
                 captionText.text = m_Value >= 0 && m_Value < m_Options.Count && m_Options[m_Value].text != null ? m_Options[m_Value].text : "";
         }
-
-        public void AddOptions(List<OptionData> list) { m_Options.AddRange(list); RefreshShownValue(); }
-
-        public void AddOptions(List<string> list)
-        {
-            foreach (string s in list) m_Options.Add(new OptionData(s));
-            RefreshShownValue();
-        }
-
-        public void ClearOptions()
-        {
-            m_Options.Clear();
-            m_Value = 0;
-            RefreshShownValue();
-        }
     }
 
     [RequireComponent(typeof(RectTransform))]
@@ -306,7 +251,5 @@ namespace UnityEngine.UI
             get { return new Vector2(horizontalNormalizedPosition, verticalNormalizedPosition); }
             set { horizontalNormalizedPosition = value.x; verticalNormalizedPosition = value.y; }
         }
-
-        public void StopMovement() { velocity = Vector2.zero; }
     }
 }
