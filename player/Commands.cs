@@ -44,7 +44,7 @@ public static class Commands
                 case "down": Pointer<IPointerDownHandler>(Find(rest), (h, e) => h.OnPointerDown(e)); break;
                 case "up": Pointer<IPointerUpHandler>(Find(rest), (h, e) => h.OnPointerUp(e)); break;
                 case "drag": Pointer<IBeginDragHandler>(Find(rest), (h, e) => h.OnBeginDrag(e)); break;
-                case "click": Click(Find(rest)); break;
+                case "click": Pointer<IPointerClickHandler>(Find(rest), (h, e) => h.OnPointerClick(e)); break;
                 case "type": Type(Find(p[1]), p.Length > 2 ? p[2] : ""); break;
                 default: Send(Find(p[0]), p[1], p.Length > 2 ? p[2] : null); break;
             }
@@ -77,21 +77,9 @@ public static class Commands
     }
 
     /// <summary>
-    /// A UI click on that object, as the event system hands it (a Button's onClick, a Toggle
-    /// flipped), when it is active and interactable.
-    /// </summary>
-    public static void Click(GameObject go)
-    {
-        IPointerClickHandler[] handlers = go.GetComponents<IPointerClickHandler>();
-        if (handlers.Length == 0)
-            throw new ArgumentException(go.name + " has no Button or Toggle");
-        foreach (IPointerClickHandler h in handlers)
-            h.OnPointerClick(new PointerEventData(EventSystem.current));
-    }
-
-    /// <summary>
-    /// A pointer event at the pointer (enter, exit, down, up or begin drag), as the event system
-    /// hands it to the object's handlers of that interface.
+    /// A pointer event at the pointer (click, enter, exit, down, up or begin drag), as the event
+    /// system hands it to the object's handlers of that interface (a Button's onClick, a Toggle
+    /// flipped, when it is active and interactable).
     /// </summary>
     public static void Pointer<T>(GameObject go, Action<T, PointerEventData> handle) where T : IEventSystemHandler
     {

@@ -122,7 +122,6 @@ public class InputController : MonoBehaviour
         for (int i = 0; i < all.Length; i++)
             all[i] = (doorTypes != null && i < doorTypes.Length && doorTypes[i] != null) ? doorTypes[i] : new WallOpening();
         doorTypes = all;
-        OnSwitchUsageMode += m => ShowWallDrawPanel(IsDrawing(m));
     }
 
     void Play(AudioClip clip)
@@ -154,7 +153,10 @@ public class InputController : MonoBehaviour
             bool redraw = IsDrawing(value) != IsDrawing(_usageMode);
             _usageMode = value;
             if (redraw)
+            {
                 DrawAreas();
+                ShowWallDrawPanel(IsDrawing(value));
+            }
             if (OnSwitchUsageMode != null)
                 OnSwitchUsageMode(value);
         }
@@ -463,9 +465,9 @@ public class InputController : MonoBehaviour
     // ---- Drawing rooms and stairs ----
 
     /// <summary>
-    /// The typed distance and angle panel shows while a room or stairs is drawn (it follows every
-    /// mode switch); when hidden its fields are emptied, so the next shape starts without a typed
-    /// distance.
+    /// The typed distance and angle panel shows while a room or stairs is drawn (the usageMode
+    /// setter calls this on entering or leaving drawing); when hidden its fields are emptied, so
+    /// the next shape starts without a typed distance.
     /// </summary>
     void ShowWallDrawPanel(bool show)
     {

@@ -10,7 +10,8 @@ namespace UnityEngine
         public static Action<string> LogHandler;
         public static Action<string, object[]> ExternalCallHandler;
         public static readonly List<string> OpenedURLs = new List<string>();
-        public static string PersistentDataPath = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "player-persistent-data");
+        // Application.persistentDataPath; the host sets one folder per player.
+        public static string PersistentDataPath;
         public static RuntimePlatform Platform = RuntimePlatform.WindowsPlayer;
         public static string AbsoluteURL = "";
         // Unscaled length of one frame in seconds (Time.deltaTime is this times Time.timeScale).
