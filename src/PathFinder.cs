@@ -40,7 +40,7 @@ public class PathFinder : MonoBehaviour
 
 	public void Stop()
 	{
-		StopCoroutine(AutoWalk());
+		StopCoroutine("AutoWalk");
 	}
 
 	public void BeginWalkthrough()
@@ -102,7 +102,7 @@ public class PathFinder : MonoBehaviour
 			}
 		}
 
-		StartCoroutine (AutoWalk ());
+		StartCoroutine ("AutoWalk");
 	}
 
 	/// <summary>

@@ -211,9 +211,17 @@ public class StandaloneTests
     {
         StartViewer();
         Harness.WaitFor(() => LoadSaveManager.planLoaded && PathNode.allNodes.Count > 5);
-        Transform walker = Harness.Find<PathFinder>().transform;
+        PathFinder finder = Harness.Find<PathFinder>();
+        Transform walker = finder.transform;
         Transform living = Harness.Go("Living Room").transform, kitchen = Harness.Go("Kitchen").transform, stairs = Harness.Go("Stairs").transform;
         UnityEngine.UI.Image fade = Harness.Go("FadeImage").GetComponent<UnityEngine.UI.Image>();
+        // A second area button takes over the walk: on to the Bedroom without reaching the Kitchen.
+        Harness.Run("click AreaTag Kitchen");
+        Harness.Wait(1.5f);
+        Harness.Run("click AreaTag Bedroom");
+        float farthest = 0;
+        Harness.WaitFor(() => (farthest = Mathf.Max(farthest, walker.position.x)) >= 0 && walker.position == new Vector3(2.5f, 3.8f, -2) && !finder.pathing, 8);
+        Assert.True(farthest <= 2.5f, "heads on to the Kitchen first");
         Harness.Run("click WalkthroughButton");
         Assert.True(maxCamera.mcam.isFirstPerson);
         Harness.WaitFor(() => fade.color.a > 0.99f, 2);
