@@ -220,7 +220,11 @@ public class StandaloneTests
         Harness.Wait(1.5f);
         Harness.Run("click AreaTag Bedroom");
         float farthest = 0;
-        Harness.WaitFor(() => (farthest = Mathf.Max(farthest, walker.position.x)) >= 0 && walker.position == new Vector3(2.5f, 3.8f, -2) && !finder.pathing, 8);
+        Harness.WaitFor(() =>
+        {
+            farthest = Mathf.Max(farthest, walker.position.x);
+            return walker.position == new Vector3(2.5f, 3.8f, -2) && !finder.pathing;
+        }, 8);
         Assert.True(farthest <= 2.5f, "heads on to the Kitchen first");
         Harness.Run("click WalkthroughButton");
         Assert.True(maxCamera.mcam.isFirstPerson);
