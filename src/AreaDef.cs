@@ -327,15 +327,19 @@ public class AreaDef {
     }
 
     public Bounds CalculateBounds() {
-        // A default Bounds is a zero-size box at the origin, so the result always contains the
-        // origin too.
+        // The box starts at the first corner found, so it holds only the walls' corners.
         Bounds bounds = new Bounds();
+        bool first = true;
 
         foreach (WallDef wall in walls) {
             // Walls missing either connector are left out.
             if (wall.connectorA != null && wall.connectorB != null) {
                 Vector3 posA = wall.connectorA.transform.position;
                 Vector3 posB = wall.connectorB.transform.position;
+                if (first) {
+                    bounds = new Bounds(posA, Vector3.zero);
+                    first = false;
+                }
                 bounds.Encapsulate(posA);
                 // Each corner is also lifted by the wall height so the box covers the full wall
                 // height.

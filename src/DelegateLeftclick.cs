@@ -9,7 +9,7 @@ public class DelegateLeftClick : MonoBehaviour {
     RaycastHit hit;
     Ray ray;
 
-    void FixedUpdate ()
+    void Update ()
     {
         if (Input.GetMouseButtonUp(0))
         {

@@ -72,7 +72,7 @@ public class LoadSaveManager : MonoBehaviour
         shouldReload = reload;
 
         //need to extract part as data
-        loadedPlanName = reid2filename.Substring(reid2filename.IndexOf("/Data/"));
+        loadedPlanName = reid2filename.Substring(Mathf.Max(0, reid2filename.IndexOf("/Data/")));
         StartCoroutine(LoadReid2File(reid2filename));
     }
 
@@ -257,9 +257,9 @@ public class LoadSaveManager : MonoBehaviour
 
         yield return request;
 
-        // A reply under 10 characters is treated as no saved plan, and the camera is centred
-        // without loading anything or falling back to the PLN file.
-        if (request.text.Length < 10)
+        // A reply under 10 characters without an error is treated as no saved plan, and the camera
+        // is centred without loading anything or falling back to the PLN file.
+        if (request.text.Length < 10 && string.IsNullOrEmpty(request.error))
             InputController.instance.CenterOnFloor(10);
         else if (request.error == null || request.error == string.Empty)
         {

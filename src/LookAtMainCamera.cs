@@ -12,9 +12,8 @@ using UnityEngine;
 
         // Find the Main Camera Object
         void Start (){
-            // If there is no camera tagged MainCamera, Camera.main is null and this line throws
-            // instead of disabling the component.
-            if (Camera.main.transform == null) {
+            // Without a camera tagged MainCamera the component is disabled.
+            if (Camera.main == null) {
                 this.enabled = false;
             }
         }

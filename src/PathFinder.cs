@@ -176,6 +176,7 @@ public class PathFinder : MonoBehaviour
 		} else {
 			yield return new WaitForSeconds (waitTime);
 		}
+		pathing = false;
 	}
 
 	private IEnumerator PanCamera(float deg)

@@ -121,6 +121,8 @@ public class SettingsManager : MonoBehaviour
             catch
             {
                 Debug.LogError("Failed to read 'Settings.cfg' file.");
+                gameSettings = new GameSettings(fullscreenToggle.isOn, resolutionDropdown.value, qualityDropdown.value);
+                qualityDropdown.value = 3;
             }
         }
         else

@@ -404,6 +404,7 @@ public class Stairs : MonoBehaviour
         mesh2.RecalculateNormals();
         mesh2.RecalculateBounds();
         TangentSolver.Solve(mesh2);
+        Destroy(mesh);
         // The same mesh feeds both rendering and collision. floorMaterial is only a default, which
         // the callers replace.
         gameObject.GetComponent<MeshFilter>().mesh = mesh2;

@@ -44,9 +44,10 @@ public class TangentSolver
             float num13 = vector6.x - vector4.x;
             float num14 = vector5.y - vector4.y;
             float num15 = vector6.y - vector4.y;
-            // A triangle whose three UVs are collinear gives a zero determinant here, which makes
-            // num16 infinite.
-            float num16 = 1f / (num12 * num15 - num13 * num14);
+            // A triangle whose three UVs are collinear gives a zero determinant here; it adds no
+            // tangent rather than an infinite one.
+            float det = num12 * num15 - num13 * num14;
+            float num16 = det == 0f ? 0f : 1f / det;
             Vector3 lhs = new Vector3((num15 * num6 - num14 * num7) * num16, (num15 * num8 - num14 * num9) * num16, (num15 * num10 - num14 * num11) * num16);
             Vector3 rhs = new Vector3((num12 * num7 - num13 * num6) * num16, (num12 * num9 - num13 * num8) * num16, (num12 * num11 - num13 * num10) * num16);
             array2[num3] += lhs;

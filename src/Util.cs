@@ -59,9 +59,7 @@ public class Util : MonoBehaviour
         // double click, not several.
         if (doubleClickCount > 0)
         {
-            // Advances by the fixed step, not the frame time, so the window length in real time
-            // depends on frame rate.
-            doubleClickTimer += Time.fixedDeltaTime;
+            doubleClickTimer += Time.deltaTime;
             if (doubleClickTimer > doubleClickTime)
             {
                 // A single click just resets the count once the window passes.

@@ -168,7 +168,7 @@ public class WallDef
         // as overlapping, so this enforces a gap there. Example: existing opening at x 2, new one
         // at x 1 with width 1 reaches 2.02 and is rejected.
         Rect newDoorBnds = new Rect(op.offsetX, op.offsetY, op.width + 0.02f, op.height);
-        float wallLen = Vector3.Distance(connectorA.transform.position, connectorB.transform.position);
+        float wallLen = connectorA != null ? Vector3.Distance(connectorA.transform.position, connectorB.transform.position) : Vector3.Distance(pointA, pointB);
         // Example: on a 4 long wall, offsetX 3.5 with width 1 ends at 4.5 and is rejected.
         if (op.offsetX < 0 || op.offsetX + op.width > wallLen)
         {

@@ -11,7 +11,9 @@ public class ZFighter : MonoBehaviour {
 	/// </summary>
 	public void FixRenderQueue()
 	{
-		materials = FindObjectsOfType<Material> ();
+		// The shifts are taken back from the same materials they were added to.
+		if (!isFixed || materials == null)
+			materials = FindObjectsOfType<Material> ();
 		for (int i = 0; i < materials.Length; i++) {
 			if(isFixed == true){
 				materials[i].renderQueue = materials[i].renderQueue + (-i);

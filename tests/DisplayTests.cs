@@ -270,6 +270,13 @@ public class DisplayTests
         Assert.False(Util.doubleClick);
         Harness.Run("press", "release");
         Assert.False(PlayerHost.RunUntil(() => Util.doubleClick, 0.5f));
+        // The window is 0.2 s of real time at any frame rate: at 240 fps, presses 0.1 s apart count.
+        float frame = PlayerHost.DeltaTime;
+        PlayerHost.DeltaTime = 1f / 240;
+        Harness.Run("press", "release", "wait 0.1", "press", "release");
+        bool twice = PlayerHost.RunUntil(() => Util.doubleClick, 0.5f);
+        PlayerHost.DeltaTime = frame;
+        Assert.True(twice);
     }
 
     [Fact]

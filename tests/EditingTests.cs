@@ -95,12 +95,12 @@ public class EditingTests
         Assert.Equal(0f, sofa.transform.eulerAngles.x, 2);
         Assert.Equal(0f, sofa.transform.eulerAngles.z, 2);
 
-        // Up raises by the accumulated offset, Down lowers
+        // Up raises and Down lowers by 0.01 a press
         float y = sofa.transform.position.y;
-        Harness.Run("keydown UpArrow", "keyup UpArrow");
+        Harness.Run("keydown UpArrow", "keyup UpArrow", "wait 0.6", "keydown UpArrow", "keyup UpArrow");
+        Assert.Equal(y + 0.02f, sofa.transform.position.y, 3);
+        Harness.Run("wait 0.6", "keydown DownArrow", "keyup DownArrow");
         Assert.Equal(y + 0.01f, sofa.transform.position.y, 3);
-        Harness.Run("wait 0.6", "keydown DownArrow", "keyup DownArrow", "wait 0.6", "keydown DownArrow", "keyup DownArrow");
-        Assert.Equal(y, sofa.transform.position.y, 3);
 
         Harness.Run("keydown Escape", "keyup Escape", "wait 0.1");
         Assert.Null(World.Selectable.selected);
@@ -115,9 +115,18 @@ public class EditingTests
         Harness.Run("UIManager StartCopyModel");
         Assert.Equal(2, Object.FindObjectsOfType<Furniture>().Length);
         Assert.Null(World.Selectable.selected);
+        // with floor 2 current, a single click on the copy lets the selected sofa go, and the copy stays on floor 1
+        Furniture copy = Object.FindObjectsOfType<Furniture>().Single(x => x != sofa);
         DoubleClickOn(sofa.transform.position);
+        Harness.Run("click FloorTag 2");
+        LookDown(copy.transform.position);
+        Harness.ClickOn(copy.transform.position);
+        Assert.Null(World.Selectable.selected);
+        Assert.Same(IC.floors[10].floorHolderGO.transform, copy.transform.parent);
+        Harness.Wait(0.5f);
+        DoubleClickOn(copy.transform.position);
         Harness.Run("UIManager StartDeleteModel");
-        Assert.True(sofa == null);
+        Assert.True(copy == null);
         Assert.Single(Object.FindObjectsOfType<Furniture>());
         Assert.Equal(UsageMode.navigating, IC.usageMode);
     }

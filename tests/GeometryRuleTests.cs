@@ -31,6 +31,9 @@ public class GeometryRuleTests
         Assert.True(w.CheckForOverlaps(new WallOpening { offsetX = 3.5f, width = 1, height = 1 }));   // past the end
         Assert.True(w.CheckForOverlaps(new WallOpening { offsetX = -0.1f, width = 1, height = 1 }));  // before the start
         Assert.False(w.CheckForOverlaps(new WallOpening { offsetX = 2, width = 1, offsetY = 2.1f, height = 0.3f })); // above it
+        WallDef free = new WallDef { pointA = new Vector3(0, 0, 0), pointB = new Vector3(0, 0, -2) };   // free-draw: ends without corners
+        Assert.True(free.CheckForOverlaps(new WallOpening { offsetX = 1.5f, width = 1, height = 1 }));
+        Assert.False(free.CheckForOverlaps(new WallOpening { offsetX = 0.5f, width = 1, height = 1 }));
     }
 
     [Fact]
@@ -75,11 +78,12 @@ public class GeometryRuleTests
         Assert.Equal(3f, a.textX);
         Assert.Equal(-4f, a.textZ);
 
-        Bounds b = a.CalculateBounds();                                     // always holds the origin
-        Assert.Equal(new Vector3(0, 0, -6), b.min);
-        Assert.Equal(new Vector3(4, 2.5f, 0), b.max);
-        a.walls[0].connectorB = null;
-        Assert.Equal(new Vector3(4, 2.5f, 0), a.CalculateBounds().max);    // a wall without its corner is left out
+        Bounds b = a.CalculateBounds();                                     // the corners only, not the origin
+        Assert.Equal(new Vector3(2, 0, -6), b.min);
+        Assert.Equal(new Vector3(4, 2.5f, -2), b.max);
+        for (int i = 0; i < 3; i++)
+            a.walls[i].connectorB = null;
+        Assert.Equal(new Vector3(2, 2.5f, -2), a.CalculateBounds().max);   // walls without their corner are left out
     }
 
     [Fact]
@@ -150,6 +154,14 @@ public class GeometryRuleTests
         Assert.Equal(4, treads.Length);
         Assert.Equal(new[] { 0.3f, 0.5f, 0.7f, 0.9f }, treads.Select(r => Mathf.Round(r.GetComponent<MeshFilter>().mesh.bounds.max.y * 100) / 100).ToArray());
         Assert.Equal(3, parts.Count(r => !r.enabled));
+        // A triangle whose UVs meet in a point (a box's upright face) adds no tangent to a shared corner.
+        Mesh m = new Mesh();
+        m.vertices = new[] { new Vector3(0, 0, 0), new Vector3(1, 0, 0), new Vector3(0, 0, 1), new Vector3(-1, 0, 0) };
+        m.uv = new[] { new Vector2(0, 0), new Vector2(1, 0), new Vector2(0, 1), new Vector2(0, 0) };
+        m.triangles = new[] { 0, 2, 1, 0, 3, 2 };
+        m.RecalculateNormals();
+        TangentSolver.Solve(m);
+        Assert.Equal(1f, m.tangents[0].x);
 
         GameObject flat = Stairs.CreateStairCase(left, right, false, 0, 0.2f, 0.04f, riser, tread, Vector3.zero, rm);
         Assert.Equal(7, flat.GetComponentsInChildren<Renderer>().Length);

@@ -165,7 +165,11 @@ public class StandaloneTests
         GameObject placeholder = c.dragObjInstances.Single();
         GameObject delete = placeholder.transform.Find("DeleteButton").gameObject;
         Assert.True(delete.activeSelf);
+        // at 240 fps, so the release falls in a frame without a fixed step
+        float frame = PlayerHost.DeltaTime;
+        PlayerHost.DeltaTime = 1f / 240;
         Harness.ClickAt(Commands.ScreenPoint(delete));
+        PlayerHost.DeltaTime = frame;
         Assert.True(placeholder == null);
         Assert.Empty(c.dragObjInstances);
         Assert.Equal(ManipulationType.none, InputController.instance.manipulationType);

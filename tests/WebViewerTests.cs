@@ -132,6 +132,11 @@ public class WebViewerTests
         // PLN (500, 400) cm is (5, 0, -4) m.
         Assert.Contains(IC.floors[10].floorAreas[0].walls, w => w.connectorA.transform.position == new Vector3(5, 0, -4));
         Assert.Equal(8, IC.floors[10].floorHolderGO.GetComponentsInChildren<MoveableOpening>().Length);
+        // A desktop player reads the files from disk: a missing reid2 errors with no body, and the PLN is loaded too.
+        Harness.Start("fullApp");
+        Harness.Run(Init(PlnOnly));
+        Harness.WaitFor(() => LoadSaveManager.planLoaded);
+        Assert.Equal(new[] { "Bedroom" }, Areas(11));
 
         // An empty answer only centres the camera.
         Harness.Start("webViewer");
@@ -169,6 +174,13 @@ public class WebViewerTests
         Assert.Equal(PlnOnly + ".reid2", LoadSaveManager.alternateREID);
         // Its sofa comes back with it (the destroyed one is no duplicate).
         Harness.WaitFor(() => Harness.Find<Furniture>() != null, 3);
+
+        // An alternate given by its PLN alone is converted from that PLN.
+        Harness.Start("webViewer");
+        Harness.Run(Init(Sample, PlnOnly).Replace("\"ReidFile2\":\"" + PlnOnly + ".reid2\"", "\"ReidFile2\":\"\""));
+        Harness.WaitFor(() => LoadSaveManager.planLoaded);
+        Harness.Run("LoadSaveManager SwitchToAlternate");
+        Harness.WaitFor(() => Areas(11).SequenceEqual(new[] { "Bedroom" }));
     }
 
     [Fact]

@@ -179,16 +179,14 @@ namespace World
                 if (Input.GetKey(KeyCode.UpArrow) && Time.time > heightAdjustTimer)
                 {
                     yOffset += 0.01f;
-                    // The step size is the absolute accumulated offset, not a fixed 0.01. From 0,
-                    // three Up presses move the object 0.01, 0.02 and 0.03.
-                    transform.position += Vector3.up * Mathf.Abs(yOffset);
+                    transform.position += Vector3.up * 0.01f;
                     // Holding a key repeats the step at most every 0.5 s.
                     heightAdjustTimer = Time.time + 0.5f;
                 }
                 else if (Input.GetKey(KeyCode.DownArrow) && Time.time > heightAdjustTimer)
                 {
                     yOffset -= 0.01f;
-                    transform.position -= Vector3.up * Mathf.Abs(yOffset);
+                    transform.position -= Vector3.up * 0.01f;
                     heightAdjustTimer = Time.time + 0.5f;
                 }
             }

@@ -158,9 +158,9 @@ namespace World
             if (selected == null || InputController.instance.selectedModel == null)
                 return;
 
-            // The object is reparented under the holder of the floor that is current in
+            // The selected model is reparented under the holder of the floor that is current in
             // InputController at deselect time.
-            transform.parent = InputController.instance.floors[InputController.instance.currentFloor].floorHolderGO.transform;       //set it back to original parent
+            InputController.instance.selectedModel.transform.parent = InputController.instance.floors[InputController.instance.currentFloor].floorHolderGO.transform;       //set it back to original parent
 
             isSelected = false;
             ShowContextMenu(false);
