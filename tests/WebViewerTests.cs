@@ -167,6 +167,7 @@ public class WebViewerTests
         Assert.Equal(new[] { "Living Room", "Kitchen", "Stairs" }, Areas(10));
         Assert.Equal("/Data/Plans/LIST_279/PLSE_722/PLSE_722.reid2", LoadSaveManager.loadedPlanName);
         Assert.Empty(Object.FindObjectsOfType<Furniture>());
+        Assert.Empty(IC.floors[10].floorHolderGO.GetComponentsInChildren<PathNode>());   // floor 10, where the PLN goes, is cleared
 
         Harness.Run("LoadSaveManager SwitchToAlternate");
         Harness.WaitFor(() => Areas(11).SequenceEqual(new[] { "Bedroom", "Landing" }));
