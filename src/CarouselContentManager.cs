@@ -53,9 +53,10 @@ public class CarouselContentManager : MonoBehaviour {
         WWW wwwGet = new WWW(this.url + "option=variations");
         yield return wwwGet;
 
-        JSONNode result = JSON.Parse(wwwGet.text);
+        JSONNode result = JSON.Parse(wwwGet.text) ?? new JSONClass();
 
-        // A missing "Variations" key gives a count of zero and an empty array, not an error.
+        // A failed request or an empty body parses to null, read as an empty answer; a missing
+        // "Variations" key gives a count of zero and an empty array, not an error.
         this.variations = new CarouselVariation[result["Variations"].Count];
 
         for (int i = 0; i < result["Variations"].Count; i++) {
@@ -82,7 +83,7 @@ public class CarouselContentManager : MonoBehaviour {
         WWW wwwGet = new WWW(this.url + "option=products");
         yield return wwwGet;
 
-        JSONNode result = JSON.Parse(wwwGet.text);
+        JSONNode result = JSON.Parse(wwwGet.text) ?? new JSONClass();
         this.products = new CarouselProduct[result["Products"].Count];
         for (int i = 0; i < result["Products"].Count; i++) {
             this.products[i] = new CarouselProduct();
@@ -115,7 +116,7 @@ public class CarouselContentManager : MonoBehaviour {
         WWW wwwGet = new WWW(this.url + "option=categories");
         yield return wwwGet;
 
-        JSONNode result = JSON.Parse(wwwGet.text);
+        JSONNode result = JSON.Parse(wwwGet.text) ?? new JSONClass();
         this.categories = new CarouselCategory[result["Categories"].Count];
         for (int i = 0; i < result["Categories"].Count; i++) {
             this.categories[i] = new CarouselCategory();
@@ -152,7 +153,7 @@ public class CarouselContentManager : MonoBehaviour {
         WWW wwwGet = new WWW(this.url + "option=suppliers");
         yield return wwwGet;
 
-        JSONNode result = JSON.Parse(wwwGet.text);
+        JSONNode result = JSON.Parse(wwwGet.text) ?? new JSONClass();
 
         this.suppliers = new CarouselSupplier[result["Suppliers"].Count];
         for (int i = 0; i < result["Suppliers"].Count; i++) {

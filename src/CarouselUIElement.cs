@@ -27,7 +27,8 @@ public class CarouselUIElement : MonoBehaviour {
             this.enabled = false;
         }
 
-        CarouselUIElement[] tempArr = this.GetComponentsInChildren<CarouselUIElement>();
+        // Hidden children count too, since Activate is what shows them.
+        CarouselUIElement[] tempArr = this.GetComponentsInChildren<CarouselUIElement>(true);
         for (int i = 0; i < tempArr.Length; i++) {
             // Only direct children count, since GetComponentsInChildren also returns this object
             // and deeper descendants.

@@ -179,6 +179,18 @@ public class StandaloneTests
         Harness.Run("click HideButton");
         Assert.NotNull(Harness.Go("ContentMenu"));
         Assert.Equal("Hide", Harness.Go("HideButton").GetComponent<UnityEngine.UI.Text>().text);
+
+        // A sub-level hidden when its parent starts is shown by Activate.
+        GameObject top = UnityEngine.Object.Instantiate(c.contentPrefab), sub = UnityEngine.Object.Instantiate(c.contentPrefab, top.transform);
+        sub.SetActive(false);
+        sub.GetComponent<CarouselUIElement>().contentButton = sub.GetComponent<UnityEngine.UI.Button>();
+        Harness.Wait(0.1f);
+        top.GetComponent<CarouselUIElement>().Activate();
+        Assert.True(sub.activeSelf);
+        // A catalogue request that fails (no address here) ends the chain with empty lists.
+        CarouselContentManager empty = new GameObject("NoCatalogue").AddComponent<CarouselContentManager>();
+        Harness.WaitFor(() => !empty.IsLoadingContentData, 1);
+        Assert.Empty(empty.suppliers);
     }
 
     [Fact]

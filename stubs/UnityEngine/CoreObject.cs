@@ -316,6 +316,7 @@ namespace UnityEngine
         public T GetComponentInChildren<T>() { return m_gameObject.GetComponentInChildren<T>(false); }
         public T GetComponentInChildren<T>(bool includeInactive) { return m_gameObject.GetComponentInChildren<T>(includeInactive); }
         public T[] GetComponentsInChildren<T>() { return m_gameObject.GetComponentsInChildren<T>(false); }
+        public T[] GetComponentsInChildren<T>(bool includeInactive) { return m_gameObject.GetComponentsInChildren<T>(includeInactive); }
         public T GetComponentInParent<T>() { return m_gameObject.GetComponentInParent<T>(); }
     }
 
