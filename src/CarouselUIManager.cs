@@ -453,8 +453,9 @@ public class CarouselUIManager : MonoBehaviour {
                 curDragObj.SetActive(true);
             }
             ray = Camera.main.ScreenPointToRay(Input.mousePosition);
-            Physics.Raycast(ray, out hit);
-            curDragObj.transform.position = hit.point;
+            if (Physics.Raycast(ray, out hit)) {
+                curDragObj.transform.position = hit.point;
+            }
         } else {
             if (curDragObj.activeSelf) {
                 curDragObj.SetActive(false);

@@ -153,6 +153,12 @@ public class StandaloneTests
         // A click over the UI cancels: the loaded object is removed.
         Harness.Run("click Armchair Blue", "mouse 640 360");
         Furniture blue = UnityEngine.Object.FindObjectsOfType<Furniture>().Single(x => x.myDetails.id == "1002");
+        // Zoomed out, the pointer at the top looks past the ground: the object stays where it was.
+        Harness.Run("axis Mouse ScrollWheel -5", "wait 0.5", "axis Mouse ScrollWheel 0", "mouse 640 360");
+        Vector3 held = blue.transform.position;
+        Harness.Run("mouse 640 715");
+        Assert.False(Physics.Raycast(Camera.main.ScreenPointToRay(new Vector3(640, 715, 0)), out hit));
+        Assert.Equal(held, blue.transform.position);
         Harness.Run("overui true", "press", "release", "overui false");
         Assert.True(blue == null);
         Assert.False(c.isDragging);
