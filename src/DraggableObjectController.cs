@@ -8,7 +8,7 @@ public class DraggableObjectController : MonoBehaviour
 
     private void Start()
     {
-        // Without a delete button the component disables itself, so FixedUpdate never runs.
+        // Without a delete button the component disables itself, so Update never runs.
         if (delBtn == null)
         {
             enabled = false;
@@ -19,7 +19,7 @@ public class DraggableObjectController : MonoBehaviour
         del.Callback = new DelegateLeftClick.CallbackMethod(CallbackTest);
     }
     // Update is called once per frame
-    void FixedUpdate()
+    void Update()
     {
         // Right-click on this object toggles the delete button. Left-click on it hides the button,
         // and is checked second.

@@ -171,6 +171,11 @@ public class StandaloneTests
         GameObject placeholder = c.dragObjInstances.Single();
         GameObject delete = placeholder.transform.Find("DeleteButton").gameObject;
         Assert.True(delete.activeSelf);
+        for (int i = 0; i < 6; i++)                                        // five frames a round: each release
+        {                                                                  // falls once in a frame with no fixed step
+            Harness.Run("press 1", "release 1", "mouse 600 300", "mouse 600 300", "mouse 600 300");
+            Assert.Equal(i % 2 == 1, delete.activeSelf);
+        }
         Harness.ClickAt(Commands.ScreenPoint(delete));
         Assert.True(placeholder == null);
         Assert.Empty(c.dragObjInstances);
