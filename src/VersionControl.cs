@@ -34,13 +34,12 @@ public class VersionControl : MonoBehaviour {
         {
             uiVersionControl.SetActive(true);
             uiTutorial.SetActive(false);
-            // The carousel is only looked up and hidden when no reference was assigned; an
-            // assigned one stays as it is.
+            // The carousel is looked up only when no reference was assigned; either way it hides.
             if (uiCarousel == null)
             {
                 uiCarousel = FindObjectOfType<CarouselUIManager>().gameObject;
-                uiCarousel.SetActive(false);
             }
+            uiCarousel.SetActive(false);
             return false;
         }
         return true;

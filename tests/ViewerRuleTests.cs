@@ -28,11 +28,11 @@ public class ViewerRuleTests
             Assert.False(v.uiTutorial.activeSelf);
         }
         Assert.False(carousel.activeSelf);
-        // The carousel found by the first failure is kept and no longer hidden by later ones.
+        // The carousel found by the first failure is kept, and an assigned one is hidden too.
         Assert.Same(carousel, v.uiCarousel);
         carousel.SetActive(true);
         Assert.False(v.Validate("2.0"));
-        Assert.True(carousel.activeSelf);
+        Assert.False(carousel.activeSelf);
     }
 
     static PathNode Node(float x, float z, int id)
