@@ -167,18 +167,21 @@ public class ItemDatabase : MonoBehaviour {
     }
 
     public void ShowFlooring() {
+        currentPage = 0;
         PopulateList(floorings, string.Empty);
         ShowList();
         windowTitleText.text = "Flooring > All";
     }
 
     public void ShowWallCovering() {
+        currentPage = 0;
         PopulateList(wallCoverings, string.Empty);
         ShowList();
         windowTitleText.text = "Paint > All";
     }
 
     public void ShowFurniture() {
+        currentPage = 0;
         PopulateList(furnishings, string.Empty);
         ShowList();
         windowTitleText.text = "Furnishings > All";
@@ -221,22 +224,22 @@ public class ItemDatabase : MonoBehaviour {
     public void PrevPage() {
         InputController.instance.audioSource.PlayOneShot(InputController.instance.clickSound);
         currentPage--;
-        // Last page is Length / 20 in integer division, so exactly 40 items allows page 2, which
-        // is empty and clamps to show the last item.
-        currentPage = Mathf.Clamp(currentPage, 0, Mathf.FloorToInt(searchedItems.Length / 20));
+        // Last page is (Length - 1) / 20 in integer division, so exactly 40 items give pages 0
+        // and 1, and no matches give page 0.
+        currentPage = Mathf.Clamp(currentPage, 0, Mathf.FloorToInt((searchedItems.Length - 1) / 20));
         PopulateList(activeList, currentSearch);
     }
 
     public void NextPage() {
         InputController.instance.audioSource.PlayOneShot(InputController.instance.clickSound);
         currentPage++;
-        currentPage = Mathf.Clamp(currentPage, 0, Mathf.FloorToInt(searchedItems.Length / 20));
+        currentPage = Mathf.Clamp(currentPage, 0, Mathf.FloorToInt((searchedItems.Length - 1) / 20));
         PopulateList(activeList, currentSearch);
     }
 
     public void LastPage() {
         InputController.instance.audioSource.PlayOneShot(InputController.instance.clickSound);
-        currentPage = Mathf.FloorToInt(searchedItems.Length / 20);
+        currentPage = Mathf.FloorToInt((searchedItems.Length - 1) / 20);
         PopulateList(activeList, currentSearch);
     }
 }

@@ -125,12 +125,16 @@ public class GeometryRuleTests
         Harness.Run("ItemDatabase Search nothing");
         Assert.Empty(Shown(db));
 
-        db.furnishings = Items(40);                                        // exactly 40: page 3 shows the last item
+        db.furnishings = Items(40);                                        // exactly 40: two pages
         Harness.Run("ItemDatabase ShowFurniture", "ItemDatabase LastPage");
-        Assert.Equal(2, db.currentPage);
-        Assert.Equal(new[] { "39" }, Shown(db));
+        Assert.Equal(1, db.currentPage);
+        Assert.Equal("20", Shown(db)[0]);
         Harness.Run("ItemDatabase FirstPage");
         Assert.Equal("0", Shown(db)[0]);
+        Harness.Run("ItemDatabase LastPage", "ItemDatabase ShowFlooring");  // another list starts on page 1
+        Assert.Equal(new[] { "0", "1" }, Shown(db));
+        ItemDetails copy = new ItemDetails { allowedOnModel = true }.Clone();
+        Assert.True(copy.allowedOnFloor && !copy.allowedOnWall && copy.allowedOnModel);
     }
 
     [Fact]
