@@ -102,7 +102,9 @@ public class WebBridge : MonoBehaviour
 					Debug.Log ("Platform-specific model not found: "+urlPlatform(url) + "\nDownloading generic model instead");
 				    WWW lwww = WWW.LoadFromCacheOrDownload (rootPath + urlReplace (url), UnityEngine.Random.Range (0, 9999));
 					yield return lwww;
-					assetManager.Add (url, lwww.assetBundle);
+					// Neither bundle loaded: nothing is stored, so the lookup below is skipped.
+					if (lwww.assetBundle != null)
+						assetManager.Add (url, lwww.assetBundle);
 					lwww.Dispose();
 				}
 				else

@@ -244,6 +244,10 @@ public class WebViewerTests
         Harness.Run(Product("PROD_999/PRVA_S_9999", 2));
         Harness.WaitFor(() => UIManager.instance.messageBox.activeSelf);
         Assert.Equal("Error 404", UIManager.instance.messageHeader.text);
+
+        // A model whose platform and generic bundles both fail leaves the loads free.
+        Harness.Run(Product("PROD_999/PRVA_S_9999", 0), "wait 0.2");
+        Assert.False(WebBridge.instance.waitPreload);
     }
 
     [Fact]
