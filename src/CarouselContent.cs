@@ -87,10 +87,10 @@ public class CarouselContent : MonoBehaviour {
 		loadingAssetBundle = true; //set loadingAssetBundle flag to true
 		
 		bool isCached = false;
-        // A cached key must contain the variation id followed by ".unity3d", but the lookup below
-        // matches on the id alone, so ids such as 12 and 112 can pick different entries.
+        // A cached key must end its file name in "_", the variation id and ".unity3d" (PRVA_S_12 or
+        // PRVA_L_12 for id 12, not PRVA_S_112); the lookup below matches the same way.
         foreach (KeyValuePair<string, AssetBundle> entry in webBridge.assetManager) {
-            if (entry.Key.Contains( (this.variation.id.ToString() + ".unity3d") )) {
+            if (entry.Key.Contains( ("_" + this.variation.id.ToString() + ".unity3d") )) {
                 isCached = true;
             }
         }
@@ -98,7 +98,7 @@ public class CarouselContent : MonoBehaviour {
             AssetBundle bundle = null;
             if (isCached) {
                 foreach (KeyValuePair<string, AssetBundle> entry in webBridge.assetManager) {
-                    if (entry.Key.Contains( (this.variation.id.ToString()) )) {
+                    if (entry.Key.Contains( ("_" + this.variation.id.ToString() + ".unity3d") )) {
                         bundle = webBridge.assetManager[entry.Key];
                     }
                 }

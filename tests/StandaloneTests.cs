@@ -136,9 +136,13 @@ public class StandaloneTests
         Assert.Equal(new Vector2(-500, 0), c.scrollRect.velocity);
 
         // A variation's bundle becomes a Furniture item that follows the pointer; a click drops it.
+        // A cached bundle of id 11001 is not taken for id 1001.
+        WebBridge.instance.assetManager.Add("http://welvonia.com/_data/Data/Products/PROD_110/PRVA_S_11001.unity3d",
+            new WWW("http://welvonia.com/_data/Data/Products/PROD_104/PRVA_L_1006.unity3d").assetBundle);
         Harness.Run("mouse 600 300", "click Armchair Grey", "mouse 700 330");
         Furniture f = UnityEngine.Object.FindObjectsOfType<Furniture>().Single(x => x.myDetails.id == "1001");
         Assert.Equal("Armchair Grey", f.myDetails.name);
+        Assert.Equal("ArmchairGrey(Clone)", f.name);
         Assert.Equal(ManipulationType.translating, InputController.instance.manipulationType);
         Assert.False(f.GetComponent<Collider>().enabled);
         RaycastHit hit;
