@@ -197,19 +197,24 @@ public class CarouselContentManager : MonoBehaviour {
 
             WWW www = new WWW(content.childContent[i].texturePath);
             yield return www;
+            // Each read of www.texture decodes a new texture, so it is read once and destroyed
+            // once measured.
+            Texture2D wwwTexture = www.texture;
 
             // An 8x8 result is treated as a failed image download; the loop then tries the child
             // variations' images.
-            if (www.texture.height == 8 && www.texture.width == 8 ) { //If we're retrieiving the missing texture, try the next variation. If all variations return this, we're stumped!
+            if (wwwTexture.height == 8 && wwwTexture.width == 8 ) { //If we're retrieiving the missing texture, try the next variation. If all variations return this, we're stumped!
                 if (content.childContent[i].childContent != null && content.childContent[i].childContent.Count > 0) {
                     for (int j = 0; j < content.childContent[i].childContent.Count; j++) {
                         www.Dispose();
                         www = new WWW(content.childContent[i].childContent[j].texturePath);
                         yield return www;
+                        Destroy(wwwTexture);
+                        wwwTexture = www.texture;
 
                         // Stops only when both sides differ from 8; a texture 8 high or 8 wide
                         // keeps the search going.
-                        if (www.texture.height != 8 && www.texture.width != 8) { break; }
+                        if (wwwTexture.height != 8 && wwwTexture.width != 8) { break; }
                     }
                 }
             }
@@ -218,12 +223,15 @@ public class CarouselContentManager : MonoBehaviour {
 
             // Scales the texture to 128 px high, keeping the aspect. Example: 512x256 becomes
             // 256x128.
-            float multiplier = 128f/www.texture.height; //Multiplier for texture width based on the fixed 128p's height
-            float texWidth = www.texture.width*multiplier;
+            float multiplier = 128f/wwwTexture.height; //Multiplier for texture width based on the fixed 128p's height
+            float texWidth = wwwTexture.width*multiplier;
+            Destroy(wwwTexture);
             
-            // A DXT5 texture is created up front and filled by LoadImageIntoTexture.
-            content.childContent[i].texture = new Texture2D((int)texWidth, (int)texHeight, TextureFormat.DXT5, false);
+            // LoadImageIntoTexture gives the texture the image's own size, so it is scaled after;
+            // an uncompressed format lets the scaling write its pixels.
+            content.childContent[i].texture = new Texture2D((int)texWidth, (int)texHeight, TextureFormat.RGBA32, false);
             www.LoadImageIntoTexture(content.childContent[i].texture);
+            TextureScale.Bilinear(content.childContent[i].texture, (int)texWidth, (int)texHeight);
 
 
             www.Dispose();

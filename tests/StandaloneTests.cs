@@ -120,8 +120,10 @@ public class StandaloneTests
         Harness.Run("click SuppliersButton");
         Assert.Equal(new[] { "North Furniture", "Oak and Co" }, Row("Suppliers"));
         Assert.Null(Harness.Go("Categories"));
+        int textures = UnityEngine.Object.FindObjectsOfType<Texture2D>().Length;
         Harness.Run("click CategoriesButton", "click Seating", "wait 0.5");
         Assert.Equal(new[] { "Armchair", "Sofa" }, Row("Products"));
+        Assert.Equal(textures + 2, UnityEngine.Object.FindObjectsOfType<Texture2D>().Length);   // one icon each, no copies left
         Assert.Equal("Seating", Harness.Go("ProductsButton").GetComponent<UnityEngine.UI.Text>().text);
         Harness.Run("click Armchair", "wait 0.5");
         Assert.Equal(new[] { "Armchair Grey", "Armchair Blue" }, Row("Variations"));

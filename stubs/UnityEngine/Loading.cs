@@ -15,7 +15,6 @@ namespace UnityEngine
         public readonly string url;
         byte[] m_Bytes = new byte[0];
         string m_Error;
-        Texture2D m_Texture;
         AssetBundle m_Bundle;
         bool m_BundleRead;
 
@@ -47,17 +46,15 @@ namespace UnityEngine
             }
         }
 
-        // The PNG/JPEG size read from the body, else (or on a failed load) Unity's 8x8 stand-in.
+        // The PNG/JPEG size read from the body, else (or on a failed load) Unity's 8x8 stand-in;
+        // as in Unity, each read makes a new texture.
         public Texture2D texture
         {
             get
             {
-                if (m_Texture == null)
-                {
-                    m_Texture = new Texture2D(8, 8);
-                    LoadImageIntoTexture(m_Texture);
-                }
-                return m_Texture;
+                Texture2D t = new Texture2D(8, 8);
+                LoadImageIntoTexture(t);
+                return t;
             }
         }
 
