@@ -57,13 +57,13 @@ public class ArgumentReceiver : MonoBehaviour {
     }
 
     /// <summary>
-    /// Returns false only when Substring throws; an absent key can still yield a wrong but nonempty
-    /// number. Example: "list=279&amp;plan=722&amp;" gives "279".
+    /// Returns false when Substring throws, as it does for an absent key (no end is looked for) or
+    /// a value with no closing '&amp;'. Example: "list=279&amp;plan=722&amp;" gives "279".
     /// </summary>
     bool GetListNumber(string input) {
         try {
             int index = input.IndexOf( "list=" ) + 5;
-            int index2 = input.IndexOf( '&', index );
+            int index2 = index < 5 ? -1 : input.IndexOf( '&', index );
             listNumber = input.Substring( index, index2 - index );
             UnityEngine.Debug.Log( "List number: " + listNumber );
             return true;
@@ -78,7 +78,7 @@ public class ArgumentReceiver : MonoBehaviour {
     bool GetPlanNumber(string input) {
         try {
             int index = input.IndexOf( "plan=" ) + 5;
-            int index2 = input.IndexOf( '&', index );
+            int index2 = index < 5 ? -1 : input.IndexOf( '&', index );
             floorPlanNumber = input.Substring( index, index2 - index );
             UnityEngine.Debug.Log( "Plan number: " + floorPlanNumber );
             return true;

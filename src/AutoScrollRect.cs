@@ -21,17 +21,20 @@ public class AutoScrollRect : MonoBehaviour, IBeginDragHandler {
     }
 
     void FixedUpdate () {
+        // The row's own axis: x, or y when it scrolls only vertically.
+        float position = horizontal ? scrollRect.normalizedPosition.x : scrollRect.normalizedPosition.y;
         // Reversing at the end it moves towards keeps the scroll moving between 0 and 1.
-        if (scrollRect.normalizedPosition.x >= 1.0f && speed > 0) {
+        if (position >= 1.0f && speed > 0) {
             speed*=-1;
         }
-        if (scrollRect.normalizedPosition.x <= 0.0f && speed < 0) {
+        if (position <= 0.0f && speed < 0) {
             speed*=-1;
         }
 
         // Speed is in pixels per second, turned into a normalized step by dividing by the content
-        // width. Example: 10 px/s over 1000 px at 0.02 s gives 0.0002.
-        relativeSpeed = speed * Time.deltaTime / scrollRect.content.GetComponent<RectTransform>().sizeDelta.x;
+        // width (height on a vertical row). Example: 10 px/s over 1000 px at 0.02 s gives 0.0002.
+        Vector2 size = scrollRect.content.GetComponent<RectTransform>().sizeDelta;
+        relativeSpeed = speed * Time.deltaTime / (horizontal ? size.x : size.y);
         scrollRect.normalizedPosition += new Vector2( horizontal ? relativeSpeed : 0, vertical ? relativeSpeed : 0 );
     }
 

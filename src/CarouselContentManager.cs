@@ -137,6 +137,7 @@ public class CarouselContentManager : MonoBehaviour {
             WWW wwwTex = new WWW(categories[i].texturePath);
             yield return wwwTex;
             categories[i].texture = wwwTex.texture;
+            wwwTex.Dispose();
 
         }
 
@@ -175,6 +176,7 @@ public class CarouselContentManager : MonoBehaviour {
             WWW wwwTex = new WWW(suppliers[i].texturePath);
             yield return wwwTex;
             suppliers[i].texture = wwwTex.texture;
+            wwwTex.Dispose();
 
         }
 

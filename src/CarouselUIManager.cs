@@ -488,8 +488,9 @@ public class CarouselUIManager : MonoBehaviour {
     }
 
     /// <summary>
-    /// Product and variation buttons are destroyed, not hidden, since each selection rebuilds them.
-    /// The group object itself is skipped because GetComponentsInChildren also returns the root.
+    /// Product and variation buttons are destroyed with their sprites, not hidden, since each
+    /// selection rebuilds them. The group object itself is skipped because GetComponentsInChildren
+    /// also returns the root.
     /// </summary>
     private void DisableContentMenu() {
         grpCategories.gameObject.SetActive(false);
@@ -498,11 +499,13 @@ public class CarouselUIManager : MonoBehaviour {
         foreach (CarouselUIElement content in grpProducts.GetComponentsInChildren<CarouselUIElement>()) {
             if (content == grpProducts) { continue; }
             uiElementList.Remove(content);
+            Destroy(content.contentButton.image.sprite);
             Destroy(content.gameObject);
         }
         foreach (CarouselUIElement content in grpVariations.GetComponentsInChildren<CarouselUIElement>()) {
             if (content == grpVariations) { continue; }
             uiElementList.Remove(content);
+            Destroy(content.contentButton.image.sprite);
             Destroy(content.gameObject);
         }
 

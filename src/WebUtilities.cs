@@ -41,5 +41,6 @@ public class WebUtilities : MonoBehaviour
             yield return www;
             tFunction(www);
         }
+        www.Dispose();
 	}
 }
