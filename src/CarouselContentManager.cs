@@ -53,9 +53,10 @@ public class CarouselContentManager : MonoBehaviour {
         WWW wwwGet = new WWW(this.url + "option=variations");
         yield return wwwGet;
 
-        JSONNode result = JSON.Parse(wwwGet.text);
+        JSONNode result = JSON.Parse(wwwGet.text) ?? new JSONClass();
 
-        // A missing "Variations" key gives a count of zero and an empty array, not an error.
+        // A failed request or an empty body parses to null, read as an empty answer; a missing
+        // "Variations" key gives a count of zero and an empty array, not an error.
         this.variations = new CarouselVariation[result["Variations"].Count];
 
         for (int i = 0; i < result["Variations"].Count; i++) {
@@ -82,7 +83,7 @@ public class CarouselContentManager : MonoBehaviour {
         WWW wwwGet = new WWW(this.url + "option=products");
         yield return wwwGet;
 
-        JSONNode result = JSON.Parse(wwwGet.text);
+        JSONNode result = JSON.Parse(wwwGet.text) ?? new JSONClass();
         this.products = new CarouselProduct[result["Products"].Count];
         for (int i = 0; i < result["Products"].Count; i++) {
             this.products[i] = new CarouselProduct();
@@ -115,7 +116,7 @@ public class CarouselContentManager : MonoBehaviour {
         WWW wwwGet = new WWW(this.url + "option=categories");
         yield return wwwGet;
 
-        JSONNode result = JSON.Parse(wwwGet.text);
+        JSONNode result = JSON.Parse(wwwGet.text) ?? new JSONClass();
         this.categories = new CarouselCategory[result["Categories"].Count];
         for (int i = 0; i < result["Categories"].Count; i++) {
             this.categories[i] = new CarouselCategory();
@@ -136,6 +137,7 @@ public class CarouselContentManager : MonoBehaviour {
             WWW wwwTex = new WWW(categories[i].texturePath);
             yield return wwwTex;
             categories[i].texture = wwwTex.texture;
+            wwwTex.Dispose();
 
         }
 
@@ -152,7 +154,7 @@ public class CarouselContentManager : MonoBehaviour {
         WWW wwwGet = new WWW(this.url + "option=suppliers");
         yield return wwwGet;
 
-        JSONNode result = JSON.Parse(wwwGet.text);
+        JSONNode result = JSON.Parse(wwwGet.text) ?? new JSONClass();
 
         this.suppliers = new CarouselSupplier[result["Suppliers"].Count];
         for (int i = 0; i < result["Suppliers"].Count; i++) {
@@ -174,6 +176,7 @@ public class CarouselContentManager : MonoBehaviour {
             WWW wwwTex = new WWW(suppliers[i].texturePath);
             yield return wwwTex;
             suppliers[i].texture = wwwTex.texture;
+            wwwTex.Dispose();
 
         }
 
@@ -196,19 +199,24 @@ public class CarouselContentManager : MonoBehaviour {
 
             WWW www = new WWW(content.childContent[i].texturePath);
             yield return www;
+            // Each read of www.texture decodes a new texture, so it is read once and destroyed
+            // once measured.
+            Texture2D wwwTexture = www.texture;
 
             // An 8x8 result is treated as a failed image download; the loop then tries the child
             // variations' images.
-            if (www.texture.height == 8 && www.texture.width == 8 ) { //If we're retrieiving the missing texture, try the next variation. If all variations return this, we're stumped!
+            if (wwwTexture.height == 8 && wwwTexture.width == 8 ) { //If we're retrieiving the missing texture, try the next variation. If all variations return this, we're stumped!
                 if (content.childContent[i].childContent != null && content.childContent[i].childContent.Count > 0) {
                     for (int j = 0; j < content.childContent[i].childContent.Count; j++) {
                         www.Dispose();
                         www = new WWW(content.childContent[i].childContent[j].texturePath);
                         yield return www;
+                        Destroy(wwwTexture);
+                        wwwTexture = www.texture;
 
                         // Stops only when both sides differ from 8; a texture 8 high or 8 wide
                         // keeps the search going.
-                        if (www.texture.height != 8 && www.texture.width != 8) { break; }
+                        if (wwwTexture.height != 8 && wwwTexture.width != 8) { break; }
                     }
                 }
             }
@@ -217,12 +225,15 @@ public class CarouselContentManager : MonoBehaviour {
 
             // Scales the texture to 128 px high, keeping the aspect. Example: 512x256 becomes
             // 256x128.
-            float multiplier = 128f/www.texture.height; //Multiplier for texture width based on the fixed 128p's height
-            float texWidth = www.texture.width*multiplier;
+            float multiplier = 128f/wwwTexture.height; //Multiplier for texture width based on the fixed 128p's height
+            float texWidth = wwwTexture.width*multiplier;
+            Destroy(wwwTexture);
             
-            // A DXT5 texture is created up front and filled by LoadImageIntoTexture.
-            content.childContent[i].texture = new Texture2D((int)texWidth, (int)texHeight, TextureFormat.DXT5, false);
+            // LoadImageIntoTexture gives the texture the image's own size, so it is scaled after;
+            // an uncompressed format lets the scaling write its pixels.
+            content.childContent[i].texture = new Texture2D((int)texWidth, (int)texHeight, TextureFormat.RGBA32, false);
             www.LoadImageIntoTexture(content.childContent[i].texture);
+            TextureScale.Bilinear(content.childContent[i].texture, (int)texWidth, (int)texHeight);
 
 
             www.Dispose();

@@ -120,8 +120,10 @@ public class StandaloneTests
         Harness.Run("click SuppliersButton");
         Assert.Equal(new[] { "North Furniture", "Oak and Co" }, Row("Suppliers"));
         Assert.Null(Harness.Go("Categories"));
+        int textures = UnityEngine.Object.FindObjectsOfType<Texture2D>().Length;
         Harness.Run("click CategoriesButton", "click Seating", "wait 0.5");
         Assert.Equal(new[] { "Armchair", "Sofa" }, Row("Products"));
+        Assert.Equal(textures + 2, UnityEngine.Object.FindObjectsOfType<Texture2D>().Length);   // one icon each, no copies left
         Assert.Equal("Seating", Harness.Go("ProductsButton").GetComponent<UnityEngine.UI.Text>().text);
         Harness.Run("click Armchair", "wait 0.5");
         Assert.Equal(new[] { "Armchair Grey", "Armchair Blue" }, Row("Variations"));
@@ -136,9 +138,13 @@ public class StandaloneTests
         Assert.Equal(new Vector2(-500, 0), c.scrollRect.velocity);
 
         // A variation's bundle becomes a Furniture item that follows the pointer; a click drops it.
+        // A cached bundle of id 11001 is not taken for id 1001.
+        WebBridge.instance.assetManager.Add("http://welvonia.com/_data/Data/Products/PROD_110/PRVA_S_11001.unity3d",
+            new WWW("http://welvonia.com/_data/Data/Products/PROD_104/PRVA_L_1006.unity3d").assetBundle);
         Harness.Run("mouse 600 300", "click Armchair Grey", "mouse 700 330");
         Furniture f = UnityEngine.Object.FindObjectsOfType<Furniture>().Single(x => x.myDetails.id == "1001");
         Assert.Equal("Armchair Grey", f.myDetails.name);
+        Assert.Equal("ArmchairGrey(Clone)", f.name);
         Assert.Equal(ManipulationType.translating, InputController.instance.manipulationType);
         Assert.False(f.GetComponent<Collider>().enabled);
         RaycastHit hit;
@@ -153,6 +159,12 @@ public class StandaloneTests
         // A click over the UI cancels: the loaded object is removed.
         Harness.Run("click Armchair Blue", "mouse 640 360");
         Furniture blue = UnityEngine.Object.FindObjectsOfType<Furniture>().Single(x => x.myDetails.id == "1002");
+        // Zoomed out, the pointer at the top looks past the ground: the object stays where it was.
+        Harness.Run("axis Mouse ScrollWheel -5", "wait 0.5", "axis Mouse ScrollWheel 0", "mouse 640 360");
+        Vector3 held = blue.transform.position;
+        Harness.Run("mouse 640 715");
+        Assert.False(Physics.Raycast(Camera.main.ScreenPointToRay(new Vector3(640, 715, 0)), out hit));
+        Assert.Equal(held, blue.transform.position);
         Harness.Run("overui true", "press", "release", "overui false");
         Assert.True(blue == null);
         Assert.False(c.isDragging);
@@ -165,9 +177,14 @@ public class StandaloneTests
         GameObject placeholder = c.dragObjInstances.Single();
         GameObject delete = placeholder.transform.Find("DeleteButton").gameObject;
         Assert.True(delete.activeSelf);
-        // at 240 fps, so the release falls in a frame without a fixed step
+        for (int i = 0; i < 6; i++)                                        // five frames a round: each release
+        {                                                                  // falls once in a frame with no fixed step
+            Harness.Run("press 1", "release 1", "mouse 600 300", "mouse 600 300", "mouse 600 300");
+            Assert.Equal(i % 2 == 1, delete.activeSelf);
+        }
+        // at 10000 fps, so the release falls in a frame without a fixed step
         float frame = PlayerHost.DeltaTime;
-        PlayerHost.DeltaTime = 1f / 240;
+        PlayerHost.DeltaTime = 1e-4f;
         Harness.ClickAt(Commands.ScreenPoint(delete));
         PlayerHost.DeltaTime = frame;
         Assert.True(placeholder == null);
@@ -183,6 +200,18 @@ public class StandaloneTests
         Harness.Run("click HideButton");
         Assert.NotNull(Harness.Go("ContentMenu"));
         Assert.Equal("Hide", Harness.Go("HideButton").GetComponent<UnityEngine.UI.Text>().text);
+
+        // A sub-level hidden when its parent starts is shown by Activate.
+        GameObject top = UnityEngine.Object.Instantiate(c.contentPrefab), sub = UnityEngine.Object.Instantiate(c.contentPrefab, top.transform);
+        sub.SetActive(false);
+        sub.GetComponent<CarouselUIElement>().contentButton = sub.GetComponent<UnityEngine.UI.Button>();
+        Harness.Wait(0.1f);
+        top.GetComponent<CarouselUIElement>().Activate();
+        Assert.True(sub.activeSelf);
+        // A catalogue request that fails (no address here) ends the chain with empty lists.
+        CarouselContentManager empty = new GameObject("NoCatalogue").AddComponent<CarouselContentManager>();
+        Harness.WaitFor(() => !empty.IsLoadingContentData, 1);
+        Assert.Empty(empty.suppliers);
     }
 
     [Fact]
