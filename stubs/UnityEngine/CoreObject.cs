@@ -357,7 +357,6 @@ namespace UnityEngine
             catch (TargetInvocationException ex) { Engine.LogException(ex.InnerException ?? ex); return null; }
             return Engine.StartCoroutine(this, e, methodName);
         }
-        public void StopCoroutine(IEnumerator routine) { Engine.StopCoroutines(this, c => routine != null && c.m_routine == routine); }
         public void StopCoroutine(string methodName) { Engine.StopCoroutines(this, c => c.m_methodName == methodName); }
         public void StopAllCoroutines() { Engine.StopCoroutines(this, c => true); }
 
