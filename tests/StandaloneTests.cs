@@ -177,14 +177,14 @@ public class StandaloneTests
         GameObject placeholder = c.dragObjInstances.Single();
         GameObject delete = placeholder.transform.Find("DeleteButton").gameObject;
         Assert.True(delete.activeSelf);
-        for (int i = 0; i < 6; i++)                                        // five frames a round: each release
-        {                                                                  // falls once in a frame with no fixed step
-            Harness.Run("press 1", "release 1", "mouse 600 300", "mouse 600 300", "mouse 600 300");
-            Assert.Equal(i % 2 == 1, delete.activeSelf);
-        }
-        // at 10000 fps, so the release falls in a frame without a fixed step
+        // At 10000 fps no fixed step runs in these frames: the next right-click hides the button,
+        // the one after shows it again, and a click on it cancels.
         float frame = PlayerHost.DeltaTime;
         PlayerHost.DeltaTime = 1e-4f;
+        Harness.Run("press 1", "release 1");
+        Assert.False(delete.activeSelf);
+        Harness.Run("press 1", "release 1");
+        Assert.True(delete.activeSelf);
         Harness.ClickAt(Commands.ScreenPoint(delete));
         PlayerHost.DeltaTime = frame;
         Assert.True(placeholder == null);
