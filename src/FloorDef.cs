@@ -81,7 +81,7 @@ public class FloorDef
         // stays zero instead of dividing by 0.
         if (fA > 0)
         {
-            floorCenter = fC / (float)fA;
+            floorCenter = fC / fA;
         }
         else { floorCenter = Vector3.zero; }
 

@@ -369,9 +369,9 @@ public class LoadSaveManager : MonoBehaviour
                         else if (op["dwType"].Value == "W")
                         {
                             w_o.type = OpeningType.window;
-                            // Window types are shifted by 13 within OpeningSubTypes, so window
-                            // dType 0 becomes subtype 13.
-                            w_o.subType = (OpeningSubTypes) (op["dType"].AsInt + 13);
+                            // Window types start at OpeningW (13) within OpeningSubTypes, so
+                            // window dType 0 becomes OpeningW.
+                            w_o.subType = (OpeningSubTypes) (op["dType"].AsInt + (int)OpeningSubTypes.OpeningW);
                         }
 
                         // The null and OpeningW subtypes become plain openings whatever dwType

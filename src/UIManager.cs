@@ -652,7 +652,7 @@ public class UIManager : MonoBehaviour
             // Scales the photo so its width is 36 percent of the screen width and keeps its aspect
             // ratio. For example, a 2000 by 1000 image on a 1920 pixel wide screen becomes about
             // 691 by 346.
-            float ratio = ((float)Screen.width * 0.36f) / w;
+            float ratio = (Screen.width * 0.36f) / w;
             w = w * ratio;
             h = h * ratio;
 

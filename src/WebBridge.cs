@@ -541,7 +541,7 @@ public class WebBridge : MonoBehaviour
 		LoadSaveManager.instance.PlseID = someNode ["PlseID"].AsInt;
 		LoadSaveManager.instance.ListID = someNode ["ListID"].AsInt;
 		LoadSaveManager.instance.LoadAPlanFile(Plan, Reid, Plan2, Reid2, true);
-        ((Component)UIManager.instance).gameObject.SetActive(true);
+        UIManager.instance.gameObject.SetActive(true);
     }
 
 	public void PlaceProduct(string json)
