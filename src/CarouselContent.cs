@@ -220,7 +220,7 @@ public class CarouselContent : MonoBehaviour {
         thisDetails.assetBundleName = variation.assetBundlePath;
 
         // The Furniture component carries the name, id and bundle path of the variation.
-        Furniture obb = obj.AddComponent<Furniture>();
-        obb.myDetails = thisDetails;
+        Furniture furniture = obj.AddComponent<Furniture>();
+        furniture.myDetails = thisDetails;
     }
 }

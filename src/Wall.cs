@@ -84,9 +84,9 @@ public class Wall : MonoBehaviour {
 				toCorrect.y = -0.5f*(1.0f - scaleMod.y);
 				transform.localPosition = toCorrect;
 				// we render both materials scaled
-				MeshRenderer[] mReners = GetComponentsInChildren<MeshRenderer>();
-				foreach(MeshRenderer mReno in mReners){
-					mReno.material.SetTextureScale("_MainTex", new Vector2(1,scaleMod.y));
+				MeshRenderer[] meshRenderers = GetComponentsInChildren<MeshRenderer>();
+				foreach(MeshRenderer meshRenderer in meshRenderers){
+					meshRenderer.material.SetTextureScale("_MainTex", new Vector2(1,scaleMod.y));
 				}
 			}
 		}
@@ -129,9 +129,9 @@ public class Wall : MonoBehaviour {
                 // The wall is split in two: this wall now ends at the new corner, and the copy
                 // inserted right after it runs from the new corner to the old end, keeping the
                 // area's wall order.
-                int iii = myArea.walls.IndexOf(wallDef);
+                int wallIndex = myArea.walls.IndexOf(wallDef);
                 wallDef.connectorB = ins;
-                myArea.walls.Insert(iii + 1, modData);
+                myArea.walls.Insert(wallIndex + 1, modData);
                 InputController.instance.DrawAreas();
             }
         }
