@@ -9,7 +9,7 @@ public class DisplayTests
     const string Plan845 = "WebBridge InitProperty {\"PlanFile\":\"../../_data/Data/Plans/LIST_301/PLSE_845/PLSE_845.pln\",\"ReidFile\":\"../../_data/Data/Plans/LIST_301/PLSE_845/PLSE_845.reid2\",\"PlseID\":845,\"ListID\":301}";
 
     [Fact]
-    public void J24_ViewOptions_ChangeTheView()
+    public void ViewOptions_ChangeTheView()
     {
         Harness.Start("fullApp");
         UIManager ui = UIManager.instance;
@@ -90,7 +90,7 @@ public class DisplayTests
     }
 
     [Fact]
-    public void J25_DoorsAndAnimatedFurniture_SwingAndPlay()
+    public void DoorsAndAnimatedFurniture_SwingAndPlay()
     {
         Harness.Start("webViewer");
         Harness.Run(Plan845);
@@ -146,7 +146,7 @@ public class DisplayTests
     }
 
     [Fact]
-    public void J26_ShiftF_TogglesFpsLabel()
+    public void ShiftF_TogglesFpsLabel()
     {
         Harness.Start("webViewer");
         Harness.Wait(3f);
@@ -163,7 +163,7 @@ public class DisplayTests
     }
 
     [Fact]
-    public void J27_SmallUiEffects()
+    public void SmallUiEffects()
     {
         Harness.Start("fullApp");
         UIManager ui = UIManager.instance;
@@ -280,7 +280,7 @@ public class DisplayTests
     }
 
     [Fact]
-    public void J28_Events_RegisterTriggerDisableDelay_ColorBlendSteps()
+    public void Events_RegisterTriggerDisableDelay_ColorBlendSteps()
     {
         Harness.Start("webViewer");
         EventsController events = EventsController.Instance;

@@ -55,7 +55,7 @@ public class EditingTests
     }
 
     [Fact]
-    public void J15_SelectItem_MoveRotateRaiseCopyDelete()
+    public void SelectItem_MoveRotateRaiseCopyDelete()
     {
         StartPlan();
         Furniture sofa = Harness.Find<Furniture>();
@@ -143,7 +143,7 @@ public class EditingTests
     }
 
     [Fact]
-    public void J16_EditCorners_DragSnapsInsertSplitsStairCornerRedraws()
+    public void EditCorners_DragSnapsInsertSplitsStairCornerRedraws()
     {
         StartPlan();
         LookDown(new Vector3(-0.03f, 0, 0.03f));
@@ -189,7 +189,7 @@ public class EditingTests
     }
 
     [Fact]
-    public void J17_DrawRoomAndStairs_FromGridCornersAndTypedDistance()
+    public void DrawRoomAndStairs_FromGridCornersAndTypedDistance()
     {
         StartPlan();
         LookDown(new Vector3(-2, 0, -1));
@@ -231,7 +231,7 @@ public class EditingTests
     }
 
     [Fact]
-    public void J18_Openings_LiftPlaceRejectAndEnd()
+    public void Openings_LiftPlaceRejectAndEnd()
     {
         StartPlan();
         MoveableOpening door = Harness.Go("French Door").GetComponent<MoveableOpening>();
@@ -261,7 +261,7 @@ public class EditingTests
     }
 
     [Fact]
-    public void J19_DeleteOverFloor_RemovesRoom()
+    public void DeleteOverFloor_RemovesRoom()
     {
         StartPlan();
         LookDown(new Vector3(7, 0, -1));
@@ -272,7 +272,7 @@ public class EditingTests
     }
 
     [Fact]
-    public void J20_ItemPanel_ListsSearchAndStartsPlacing()
+    public void ItemPanel_ListsSearchAndStartsPlacing()
     {
         StartPlan();
         ItemDatabase db = Harness.Find<ItemDatabase>();
@@ -309,7 +309,7 @@ public class EditingTests
     }
 
     [Fact]
-    public void J21_PathNodeMenu_RenameAndTourPosition()
+    public void PathNodeMenu_RenameAndTourPosition()
     {
         StartPlan();
         LookDown(new Vector3(2.5f, 0, -2));
@@ -333,7 +333,7 @@ public class EditingTests
     }
 
     [Fact]
-    public void J22_FloorAndAreaButtons_ShowAndCentre()
+    public void FloorAndAreaButtons_ShowAndCentre()
     {
         StartPlan();
         // made when the areas are drawn: a button per floor with areas, then one per area of it
@@ -360,7 +360,7 @@ public class EditingTests
     }
 
     [Fact]
-    public void J23_Camera_OrbitPanZoomViewsAndFirstPerson()
+    public void Camera_OrbitPanZoomViewsAndFirstPerson()
     {
         StartPlan();
         maxCamera cam = maxCamera.mcam;

@@ -44,7 +44,7 @@ public class StandaloneTests
     }
 
     [Fact]
-    public void J09_CommandLine_LoadsListingOrShowsVersionPanelOrWarning()
+    public void CommandLine_LoadsListingOrShowsVersionPanelOrWarning()
     {
         // The right version: LIST_301/PLSE_845 is fetched from the listing server and built.
         string ok = RunPlayer("list=301&plan=845&version=1.0&", "wait 3\ndump\n");
@@ -75,7 +75,7 @@ public class StandaloneTests
     }
 
     [Fact]
-    public void J10_AutoLoadPropertyTest_LoadsItsListingFromItsDomain()
+    public void AutoLoadPropertyTest_LoadsItsListingFromItsDomain()
     {
         // The autoLoad build: its scene holds AutoLoadPropertyTest in place of ArgumentReceiver.
         Harness.Start("autoLoad");
@@ -99,7 +99,7 @@ public class StandaloneTests
     }
 
     [Fact]
-    public void J11_Carousel_RowsDragDropCancelHideScroll()
+    public void Carousel_RowsDragDropCancelHideScroll()
     {
         StartViewer();
         CarouselContentManager cm = Harness.Find<CarouselContentManager>();
@@ -215,7 +215,7 @@ public class StandaloneTests
     }
 
     [Fact]
-    public void J12_Photo_DoubleClickShowsItAt36PercentOfScreenWidth()
+    public void Photo_DoubleClickShowsItAt36PercentOfScreenWidth()
     {
         StartViewer();
         Harness.WaitFor(() => Harness.Find<Photo>() != null && LoadSaveManager.planLoaded && PathNode.allNodes.Count > 5);
@@ -240,7 +240,7 @@ public class StandaloneTests
     }
 
     [Fact]
-    public void J13_Walkthrough_FadesTeleportsPansAndWalksStops()
+    public void Walkthrough_FadesTeleportsPansAndWalksStops()
     {
         StartViewer();
         Harness.WaitFor(() => LoadSaveManager.planLoaded && PathNode.allNodes.Count > 5);
@@ -283,7 +283,7 @@ public class StandaloneTests
     }
 
     [Fact]
-    public void J14_Settings_ApplyAtOnceSaveRestartCancel()
+    public void Settings_ApplyAtOnceSaveRestartCancel()
     {
         // The player's own settings file, beside its working folder; none at the start.
         string file = Harness.Settings;

@@ -1,5 +1,6 @@
 // The viewer's own rules: the version check, path finding over the node graph, automatic quality steps.
-// ArgumentReceiver's parsing is checked in J09 (it reads the real process command line).
+// ArgumentReceiver's parsing is checked in StandaloneTests.CommandLine_LoadsListingOrShowsVersionPanelOrWarning
+// (it reads the real process command line).
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;

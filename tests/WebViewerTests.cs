@@ -39,7 +39,7 @@ public class WebViewerTests
     }
 
     [Fact]
-    public void J01_Handshake_CallsUnityIsReadyAfterTwoSeconds()
+    public void Handshake_CallsUnityIsReadyAfterTwoSeconds()
     {
         Harness.Start("webViewer");
         Harness.Wait(1.5f);
@@ -49,7 +49,7 @@ public class WebViewerTests
     }
 
     [Fact]
-    public void J02_InitProperty_BuildsPlanAndLoadsAssets()
+    public void InitProperty_BuildsPlanAndLoadsAssets()
     {
         Harness.Start("webViewer");
         int done = 0;
@@ -118,7 +118,7 @@ public class WebViewerTests
     }
 
     [Fact]
-    public void J03_PlnFallback_ConvertsPlnOrCentresOrStartsNew()
+    public void PlnFallback_ConvertsPlnOrCentresOrStartsNew()
     {
         // reid2 answers 404 with a body: the PLN is fetched and converted.
         Harness.Start("webViewer");
@@ -159,7 +159,7 @@ public class WebViewerTests
     }
 
     [Fact]
-    public void J04_SwitchToAlternate_LoadsAlternateThenReturns()
+    public void SwitchToAlternate_LoadsAlternateThenReturns()
     {
         LoadSample();
         Harness.Run("LoadSaveManager SwitchToAlternate");
@@ -185,7 +185,7 @@ public class WebViewerTests
     }
 
     [Fact]
-    public void J05_GetPlanData_HandsPlanToPageAndLoadsBack()
+    public void GetPlanData_HandsPlanToPageAndLoadsBack()
     {
         LoadSample();
         Harness.Run("WebBridge GetPlanData savePlan");
@@ -216,7 +216,7 @@ public class WebViewerTests
     }
 
     [Fact]
-    public void J06_PlaceProduct_ModelPaintAndMaterials()
+    public void PlaceProduct_ModelPaintAndMaterials()
     {
         Harness.Start("webViewer");
         int before = Harness.Server.requests.Count;
@@ -264,7 +264,7 @@ public class WebViewerTests
     }
 
     [Fact]
-    public void J07_ApplyPaintAndMaterials_ByClicks()
+    public void ApplyPaintAndMaterials_ByClicks()
     {
         LoadSample();
         WallDef south = IC.floors[10].floorAreas[0].walls[2];
@@ -300,7 +300,7 @@ public class WebViewerTests
     }
 
     [Fact]
-    public void J08_ClearScene_ReloadsEmptyScene()
+    public void ClearScene_ReloadsEmptyScene()
     {
         LoadSample();
         InputController old = IC;
